@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no fields or methods.
+/// </summary>
+public class DrawRay : MonoBehaviour {
+
+}

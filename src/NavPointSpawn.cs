@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NavPointSpawn : MonoBehaviour
+{
+    public NavPointRoute[] navPointRoutes = new NavPointRoute[0];
+}
