@@ -125,8 +125,7 @@ public class AdManager : AdManagerBase<AdManager>
 
 	/// <summary>
 	/// Grants the stored reward only on success. IDs 1 and 3 add diamonds or gold, 4 to 6 add to
-	/// PlayerData items 0 to 2, and 7 adds exactly one energy whatever the amount. Any other ID grants
-	/// nothing.
+	/// PlayerData items 0 to 2, and 7 adds energy. Any other ID grants nothing.
 	/// </summary>
 	public static void HandleVideoReward(bool result)
 	{
@@ -146,7 +145,7 @@ public class AdManager : AdManagerBase<AdManager>
 				PlayerData.AddToItemWithBar(AdManagerBase<AdManager>.Instance.rewardedVideoRewardID - 4, AdManagerBase<AdManager>.Instance.rewardedVideoRewardAmount);
 				break;
 			case 7:
-				PlayerData.AddEnergy(1);
+				PlayerData.AddEnergy(AdManagerBase<AdManager>.Instance.rewardedVideoRewardAmount);
 				TopBarController.instance.UpdateEnergy();
 				break;
 			}

@@ -221,8 +221,8 @@ public class DailyHunt2Spawner : BaseFreelanceSpawner,IReset, ITime
     {
         Weapon.ShootAlertEvent += OnAlertShot;
         ResetHandler.Register(this);
-        TimeManager.Instance.RegisterItem(TimeManager.Timelines.Global, this, false);
-        TimeManager.Instance.RegisterItem(TimeManager.Timelines.Enemy, this, false);
+        TimeManager.Instance.RegisterItem(TimeManager.Timelines.Global, this, true);
+        TimeManager.Instance.RegisterItem(TimeManager.Timelines.Enemy, this, true);
     }
     public void OnDisable()
     {

@@ -148,7 +148,6 @@ public class FreelanceSpawner : BaseFreelanceSpawner, IReset, ITime
     {
         Weapon.ShootAlertEvent += OnAlertShot;
         ResetHandler.Register(this);
-        // Unlike DailyHunt2Spawner, this registers with true as the third argument.
         TimeManager.Instance.RegisterItem(TimeManager.Timelines.Global, this,true);
         TimeManager.Instance.RegisterItem(TimeManager.Timelines.Enemy, this, true);
     }

@@ -251,7 +251,7 @@ public class InputRebindWindow : MonoBehaviour {
 	}
 
 	bool IsSameKey (KeyCode keycode) {
-		return Options.GetKeyKeyboard(waitingForGameKey) == keycode || Options.GetKeyKeyboard(waitingForGameKey) == keycode;
+		return Options.GetKeyKeyboard(waitingForGameKey) == keycode || Options.GetKeyJoystick(waitingForGameKey) == keycode;
 	}
 
 	bool IsSameAxis (InputAxis axis) {

@@ -29,8 +29,6 @@ public class MainLoader : MonoBehaviour
 		// The menu's video slider keeps itself across scene loads, as in MainMenuController's direct start.
 		Instantiate(Resources.Load("InstantVideo"));
 
-		Instantiate(Resources.Load("InstantVideo"));
-
 		PlayerPrefsController.Instance.Init();
 		PlayerPrefsController.Instance.LoadPrefsLocal(true);
 

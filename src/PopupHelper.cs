@@ -1265,6 +1265,26 @@ public class PopupHelper : PersistentSingleton<PopupHelper>
 
     public static void CreatePopupOneBtn(string title, string buttonTextID, Vector3 pos, Action okAction = null)
     {
+        Hashtable param = new Hashtable();
+        param.Add("BtnAction",
+            new[]
+            {
+                new BasicPopupController.PopupButtonAction(() =>
+                {
+                    ClosePopup();
+                    if (okAction != null)
+                    {
+                        okAction();
+                    }
+                })
+            }
+        );
+
+        param.Add("PopupText", new[] { new StringData(title) });
+        param.Add("ButtonText", new[] { StringManager.GetData(buttonTextID) });
+        param.Add("ButtonActive", new[] { true });
+
+        CreatePopup(18, param, true);
     }
 
     /// <summary>

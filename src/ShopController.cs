@@ -58,7 +58,7 @@ public static class ShopController
 		public MyRegionCultureInfo(CultureInfo c)
 		{
 			cultureInfo = c;
-			region = new RegionInfo(c.LCID);
+			region = new RegionInfo(c.Name);
 		}
 	}
 

@@ -219,8 +219,8 @@ public static class StringManager
             // never persists.
             if (!HasLanguage(langId))
             {
-                LoadLang(DefaultLangId);
                 currentLangId = DefaultLangId;
+                LoadLang(DefaultLangId);
                 Save();
                 LangChangeHandler.RefreshUI();
             }

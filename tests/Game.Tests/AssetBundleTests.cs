@@ -46,6 +46,11 @@ public class AssetBundleTests
 		manager.loader = loader;
 		manager.assistant = Panel<DownloadAssistantInitial>();
 		manager.assistant.progressLabel = Label(manager.assistant.transform);
+		// The camera and sprites that its popups take.
+		scene.AddComponent<Camera>();
+		scene.AddComponent<OrthoCam>();
+		scene.AddComponent<BlendRenderCam>();
+		scene.AddComponent<SpriteOneManager>();
 		scene.SetActive(true);
 		manager.StartLoadingBundles();
 		return manager;
@@ -138,25 +143,38 @@ public class AssetBundleTests
 	}
 
 	// A server that has none of the bundles (404) and one that is down both end in the loader's
-	// no-connection event, whose popup retries; the start is not done.
+	// no-connection event; the start is not done, and its popup's button tries again, which loads
+	// the bundles once the server is back.
 	[Fact]
 	public void AMissingBundleOrAServerThatIsDownEndsInTheNoConnectionRetry()
 	{
 		TestGame.Start();
+		MenuScene.Popups();
 		string empty = Directory.CreateTempSubdirectory().FullName;
 		foreach (bool serverUp in new[] { true, false })
 		{
 			ClearBundles();
+			InitialAssetManager start;
 			using (serverUp ? new AssetBundleServer(serverUrl, empty) : null)
 			{
-				InitialAssetManager start = StartLoading();
+				start = StartLoading();
 				int noConnection = 0;
 				start.loader.onNoConnection += () => noConnection++;
 				StepUntil(() => noConnection == 1);
 				Assert.False(start.loader.allBundleReady);
 				Assert.False(start.assistant.gameObject.activeSelf);
-				Destroy(start);
 			}
+			MenuScene.Settle();
+			PopupGenericController popup = (PopupGenericController)PopupHelper.Instance.activePopupController;
+			Assert.StartsWith("Game need to download additional data.", popup.labels[0].display.text);
+			using (new AssetBundleServer(serverUrl, AssetBundleServer.BundlesFolder))
+			{
+				MenuScene.Tap(popup.buttons[0].button.script);
+				StepUntil(() => start.loader.allBundleReady);
+			}
+			MenuScene.Settle();
+			Assert.Null(PopupHelper.Instance.activePopupController);
+			Destroy(start);
 		}
 		Directory.Delete(empty);
 	}

@@ -150,6 +150,9 @@ public class GunTests : IDisposable
 		bundles.downloadAssistant.progresBar = bundles.downloadAssistant.gameObject.AddComponent<SpriteRenderer>();
 		bundles.downloadAssistant.progresBar.sharedMaterial = new Material(Shader.Find("Progress"));
 		bundles.downloadAssistant.statusLabel = Label(bundles.downloadAssistant.gameObject, "Status");
+		// The menu's offer camera shows an offered gun with the page's cameras and bundles.
+		menu.specialOfferCam.gunBundleManager = bundles;
+		menu.specialOfferCam.cameraController = cams;
 		bundles.downloadAssistant.actionBtn = PriceButton(bundles.downloadAssistant.gameObject, "Action");
 		gsc.gunPopups = Add<GunPopups>(go, "Popups");
 		gsc.gunPopups.gunSelectionController = gsc;

@@ -60,13 +60,18 @@ public class LocalizationTests
 			Assert.Equal("#ARGH", StringManager.Get("no_such_key"));
 			Assert.Equal("#FOARGH", StringManager.Get("share_text", "5"));
 
-			// A language the game doesn't list falls back to English, and English is saved.
+			// A language the game doesn't list falls back to English, whose texts load, and English
+			// is saved.
+			StringManager.SwitchTo("de");
+			Assert.Equal("Nein", StringManager.Get("button_no"));
 			StringManager.SwitchTo("xx");
 			Assert.Equal("en", StringManager.currentLangId);
+			Assert.Equal("No", StringManager.Get("button_no"));
 			Assert.Equal("en", PlayerPrefs.GetString("Lang"));
 		}
 		finally
 		{
+			StringManager.SwitchTo(StringManager.DefaultLangId);
 			Object.DestroyImmediate(scene);
 		}
 	}

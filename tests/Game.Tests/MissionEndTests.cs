@@ -188,15 +188,15 @@ public class MissionEndTests : IDisposable
 	static GameController Game(Mission row)
 	{
 		GameScene.Mission(row, MissionModes.Mission);
-		GameController game = GameScene.Build<GameController>();
+		GameController game = GameScene.Build<GameController>(true, g => g.missionTimer.gameObject.SetActive(false));
 		GameController.instance = game;
 		return game;
 	}
 
 	// The scene's singletons that the mission's end reaches, each registered as its Init would.
-	public static GameController Scene(Mission row)
+	public static GameController Scene(BasicMission row, MissionModes mode = MissionModes.Mission)
 	{
-		GameScene.Mission(row, MissionModes.Mission);
+		GameScene.Mission(row, mode);
 		// The menu the mission was started from stays its instance.
 		MainMenuController.instance = GameScene.Build<MainMenuController>(false);
 		MissionProgressController progress = GameScene.Build<MissionProgressController>();
@@ -341,19 +341,20 @@ public class MissionEndTests : IDisposable
 		GameController.inGameControlActive = false;
 	}
 
-	// A timed mission's clock runs out with no kill: the fail goes straight to the post-game, which
-	// pays the row's fail gold.
+	// A timed mission's clock (freelance prey 4, 90 s) starts with the game and runs out with no
+	// kill: the fail goes straight to the post-game, which pays the row's fail gold.
 	[Fact]
 	public void ATimeOutFailsAndPaysTheRowsFailGold()
 	{
-		Mission row = GameDataHolder.missions[1];
-		GameController game = Scene(row);
+		FreelancePrey row = GameDataHolder.freelancePreyMissions[4];
+		GameController game = Scene(row, MissionModes.FreelancePrey);
 		TutorialManager.ChangeStep(TutorialStep.CompletedDailyHunt);
 		PlayerData.SetGold(100);
 
-		game.missionTimer.missionTime = 0.5f;
-		game.missionTimer.gameObject.SetActive(true);
-		EngineHost.Run(100);
+		game.SwitchToGameGUI();
+		EngineHost.Run((int)(89.9f / EngineHost.frameTime));
+		Assert.NotEqual(GameStatusHolder.LoseReason.TimeEnded, GameStatusHolder.loseReason);
+		EngineHost.Run(30);
 		Assert.Equal(GameStatusHolder.LoseReason.TimeEnded, GameStatusHolder.loseReason);
 		GameScene.LoaderClosed();
 		EngineHost.Run(5);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +70,63 @@ public class MissionSetupTests
 				Assert.Same(live.navPointSpawnDict[i], enemy.navPointRoute);
 				Assert.Equal(2, enemy.stats.id);
 			}
+			Assert.Empty(scene.errors);
+		}
+	}
+
+	// A daily hunt of type 1 spawns its targets and decoys at once, each on an aim spawn of its
+	// own. Daily row 1 (map 1, spawner slot 0): three of enemy 3 and two decoys of enemy 1 on aim
+	// spawns 0 to 4.
+	[Fact]
+	public void ADailyHuntPutsEachTargetAndDecoyOnARouteOfItsOwn()
+	{
+		using (MissionScene scene = new MissionScene())
+		{
+			DailyHunt1Spawner spawner = MissionScene.AddSpawners<DailyHunt1Spawner>(1, 0);
+			for (int i = 0; i < 5; i++)
+			{
+				MissionScene.AddRoute(spawner, i, new Vector3(-30, 0, 20 * i), new Vector3(30, 0, 20 * i));
+			}
+			MissionScene.AddEnemyPrefab<GroundNavPointEnemyController>("Enemy3");
+			// Enemy 1 comes in five variants, one picked at random for each decoy.
+			for (int i = 1; i <= 5; i++)
+			{
+				MissionScene.AddEnemyPrefab<GroundNavPointEnemyController>("Enemy1_" + i);
+			}
+
+			scene.Load(new GameMissionData(GameDataHolder.dailyHuntingMissions[1], MissionModes.DailyHunting));
+
+			List<NavPointEnemyController> targets = SpawnController.instance.GetTargetEnemies();
+			List<NavPointEnemyController> decoys = SpawnController.instance.GetFakeEnemies();
+			Assert.Equal(3, targets.Count);
+			Assert.Equal(2, decoys.Count);
+			Assert.All(targets, t => Assert.Equal(3, t.stats.id));
+			Assert.All(decoys, d => Assert.Equal(1, d.stats.id));
+			Assert.Equal(5, targets.Concat(decoys).Select(e => e.navPointRoute).Distinct().Count());
+			Assert.Empty(scene.errors);
+		}
+	}
+
+	// A daily freelance hunt spawns its targets in waves once the game starts. Daily row 6 (map 1,
+	// spawner slot 3): three of enemy 2, one a wave, on one of the routes 0 to 2, waves 6 s apart.
+	[Fact]
+	public void ADailyFreelanceHuntSpawnsItsTargetsInWaves()
+	{
+		using (MissionScene scene = new MissionScene())
+		{
+			DailyHunt2Spawner spawner = MissionScene.AddSpawners<DailyHunt2Spawner>(1, 3);
+			for (int i = 0; i < 3; i++)
+			{
+				MissionScene.AddRoute(spawner, i, new Vector3(-100, 0, 20 * i), new Vector3(0, 0, 20 * i + 5), new Vector3(100, 0, 20 * i), new Vector3(200, 0, 20 * i + 5));
+			}
+			MissionScene.AddEnemyPrefab<GroundNavPointEnemyController>("Enemy2");
+			scene.Load(new GameMissionData(GameDataHolder.dailyHuntingMissions[6], MissionModes.DailyHunting));
+
+			scene.Play();
+			int frames = MissionScene.RunUntil(() => SpawnController.instance.targetCount == 3, 1200);
+
+			Assert.InRange(frames * EngineHost.frameTime, 12f, 12.5f);
+			Assert.Single(SpawnController.instance.GetTargetEnemies().Select(e => e.navPointRoute).Distinct());
 			Assert.Empty(scene.errors);
 		}
 	}

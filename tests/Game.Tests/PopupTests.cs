@@ -91,6 +91,11 @@ public class PopupTests
 				MenuScene.Tap(rebindBack);
 				MenuScene.Press(KeyCode.JoystickButton8);
 				Assert.Equal("JoyB8", window.cancelJoy.display.text);
+				// Pressing the pad button already bound ends the next rebind unsaved.
+				PlayerPrefsController.prefsContainer.padConfigurations.Clear();
+				MenuScene.Tap(rebindBack);
+				MenuScene.Press(KeyCode.JoystickButton8);
+				Assert.Empty(PlayerPrefsController.prefsContainer.padConfigurations);
 				MenuScene.Press(KeyCode.Escape);
 				Assert.False(window.gameObject.activeSelf);
 

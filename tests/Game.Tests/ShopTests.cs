@@ -72,15 +72,18 @@ public class ShopTests : IDisposable
 		Assert.Equal(diamonds + GameDataHolder.shopDiamondItems[0].shopItemPurchaseItemAmount[0], PlayerData.diamonds);
 	}
 
-	// A video watched from the free resources tab pays the row's reward: diamonds, and a boost
-	// reward (item ids 4 to 6) pays that boost.
+	// A video watched from the free resources tab pays the row's reward: diamonds, a boost reward
+	// (item ids 4 to 6) pays that boost, and energy the amount of the player's tier (2 on tier 4).
 	[Fact]
 	public void FinishedRewardedVideoPaysItsReward()
 	{
 		scene.ItemBar();
+		int tier = PlayerPrefsController.prefsContainer.latestTier;
+		PlayerPrefsController.prefsContainer.latestTier = 4;
 		Roller tab = Tab<ShopFreeResContent, Roller>(true);
 		string unit = ParameterManager.Instance.Get("ads_mopub_fs_video");
 		int diamonds = PlayerData.diamonds;
+		int energy = PlayerData.energy;
 
 		MoPub.FillRewardedVideo(unit);
 		Press(tab.itemElements[1]);
@@ -95,11 +98,19 @@ public class ShopTests : IDisposable
 			MoPub.FillRewardedVideo(unit);
 			Press(tab.itemElements[2]);
 			Assert.Equal(stunGrenades + gold.shopItemPurchaseItemAmount[0], PlayerData.GetItem(1));
+
+			PlayerData.energy = 5;
+			EngineHost.Run(90);
+			MoPub.FillRewardedVideo(unit);
+			Press(tab.itemElements[3]);
+			Assert.Equal(7, PlayerData.energy);
 		}
 		finally
 		{
 			gold.shopItemPurchaseItemIDs[0] = 3;
 			PlayerData.SetItem(1, stunGrenades);
+			PlayerData.energy = energy;
+			PlayerPrefsController.prefsContainer.latestTier = tier;
 		}
 	}
 

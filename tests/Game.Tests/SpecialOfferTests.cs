@@ -142,9 +142,8 @@ public class SpecialOfferTests : IDisposable
 		Assert.Equal(Offers.OfferStatus.NotActive, Offers.offerStatus);
 	}
 
-	// The starter pack is bought through the store, as its popup's button does: unpaid nothing
-	// comes; paid, its diamonds, boosts and gun come, the weapon page shows the gun, and the offer
-	// ends.
+	// The starter pack is bought through the store with its popup's button: unpaid nothing comes;
+	// paid, its diamonds, boosts and gun come, the weapon page shows the gun, and the offer ends.
 	[Fact]
 	public void StarterPackIsBoughtThroughTheStore()
 	{
@@ -154,6 +153,7 @@ public class SpecialOfferTests : IDisposable
 		GunStatus status = PlayerData.GetGunStatus(gun);
 		int owned = PlayerData.GetOwnedGun(gun);
 		TutorialManager.step = TutorialStep.CompletedDailyHunt;
+		OfferPopup();
 		GunSelectionController page = GunTests.WeaponPage(scene);
 		scene.ItemBar();
 		try
@@ -164,7 +164,10 @@ public class SpecialOfferTests : IDisposable
 			Assert.Equal(Offers.SpecialOfferType.StarterPack, Offers.activeOffer);
 			int diamonds = PlayerData.diamonds;
 
-			Offers.BuySpecialOffer();
+			Assert.True(Offers.TryShowMenuPopupResults(true));
+			StoreScene.Settle();
+			PopupSpecialOfferController popup = (PopupSpecialOfferController)PopupHelper.Instance.activePopupController;
+			popup.specialOfferButtons[0].OnClick(Vector2.zero);
 			StoreScene.Settle();
 			Assert.Equal(Offers.SpecialOfferType.StarterPack, Offers.activeOffer);
 			Assert.Equal(diamonds, PlayerData.diamonds);

@@ -53,6 +53,7 @@ public class StartTests : IDisposable
 	public void NextStartReadsBackWhatTheStartBeforeSaved()
 	{
 		TestGame.Start();
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<InstantVideo>());
 		TutorialManager.ChangeStep(TutorialStep.CompletedDailyHunt);
 		PlayerData.SetGold(1234);
 		EngineHost.Run(60);

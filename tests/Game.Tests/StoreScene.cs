@@ -2,6 +2,7 @@
 // and prefabs hold them: the menu cameras, the sound players and blurred background that the
 // persistent SoundManager and PopupHelper prefabs carry, and the generic popup with its layouts.
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -59,6 +60,7 @@ public class StoreScene : System.IDisposable
 		SpriteFourManager four = GameObject.CreatePrefab("SpriteFourManager").AddComponent<SpriteFourManager>();
 		four.goldIAP = new Sprite[7];
 		four.diamondIAP = new Sprite[7];
+		four.usableItems = new Sprite[10];
 		Resources.AddAsset("SpriteFourManager", four.gameObject);
 		SpriteThreeManager three = GameObject.CreatePrefab("SpriteThreeManager").AddComponent<SpriteThreeManager>();
 		three.energyIAP = new Sprite[4];
@@ -180,6 +182,9 @@ public class StoreScene : System.IDisposable
 		top.SetActive(true);
 		menu.specialOfferCam = Child(root, "OfferCam").AddComponent<SpecialOfferCam>();
 		menu.specialOfferCam.previewHolder = Child(root, "OfferPreview").transform;
+		menu.specialOfferCam.offerGunCam = menu.specialOfferCam.gameObject.AddComponent<Camera>();
+		menu.specialOfferCam.offerRtMat = new Material((Shader)null);
+		menu.specialOfferCam.specialOfferCamPos = Enumerable.Range(0, 15).Select(i => Child(root, "OfferCamPos" + i).transform).ToArray();
 		Global.ActivePage = shown;
 		return menu;
 	}
