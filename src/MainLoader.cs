@@ -1,3 +1,4 @@
+using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -30,7 +31,11 @@ public class MainLoader : MonoBehaviour
 		Instantiate(Resources.Load("InstantVideo"));
 
 		PlayerPrefsController.Instance.Init();
-		PlayerPrefsController.Instance.LoadPrefsLocal(true);
+		// The local save is read without counting as loaded; the sign-in's outcome loads the
+		// prefs (PlayerPrefsController's sign-in callbacks), comparing them with the cloud's when
+		// signed in.
+		PlayerPrefsController.Instance.LoadPrefsLocal(false);
+		PlayGameServices.attemptSilentAuthentication();
 
 		Global.Init();
 

@@ -158,6 +158,7 @@ public static class Options {
         set {
             PlayerPrefsController.prefsContainer.musicEnabled = value;
             PlayerData.Save();
+            MusicVolumeChangedEvent.Fire();
         }
     }
 
@@ -166,6 +167,7 @@ public static class Options {
         set {
             PlayerPrefsController.prefsContainer.soundEnabled = value;
             PlayerData.Save();
+            SoundVolumeChangedEvent.Fire();
         }
     }
 

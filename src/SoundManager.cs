@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 [System.Serializable]
 public class SoundTypeGeneral{
@@ -153,13 +154,43 @@ public class SoundManager : PersistentSingleton<SoundManager>
 		Weapon.onScopeEnabled += ScopeEnabled;
 		Weapon.onScopeDisabledStart += ScopeDisable;
 		SoundMixerGroup.StartLoader += FadeMusicMenu;
+		Options.SoundVolumeChangedEvent += ApplySoundSwitches;
+		Options.MusicVolumeChangedEvent += ApplySoundSwitches;
+		SceneManager.sceneLoaded += OnSceneLoaded;
     }
 	void OnDisable()
 	{
 		Weapon.onScopeEnabled -= ScopeEnabled;
 		Weapon.onScopeDisabledStart -= ScopeDisable;
 		SoundMixerGroup.StartLoader -= FadeMusicMenu;
+		Options.SoundVolumeChangedEvent -= ApplySoundSwitches;
+		Options.MusicVolumeChangedEvent -= ApplySoundSwitches;
+		SceneManager.sceneLoaded -= OnSceneLoaded;
     }
+
+	/// <summary>
+	/// The sound switch, and Mute, set the listener's volume, which the music ignores; the music
+	/// switch, and Mute, silence the music: the players played as main music and those on the
+	/// Music mixer, a loaded scene's as well. A main music gets them as it starts.
+	/// </summary>
+	void ApplySoundSwitches()
+	{
+		AudioListener.volume = Options.soundOn && !Options.Mute ? 1f : 0f;
+		SoundPlayer[] mainMusic = { menuMusic, idleGamePlaySound, combatGamePlaySound, winGamePlaySound, loseGamePlaySound };
+		foreach (SoundPlayer player in FindObjectsOfType<SoundPlayer>())
+		{
+			if (player.mixer == SoundPlayer.MixerType.Music || System.Array.IndexOf(mainMusic, player) != -1)
+			{
+				player.source.ignoreListenerVolume = true;
+				player.source.mute = !Options.musicOn || Options.Mute;
+			}
+		}
+	}
+
+	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		ApplySoundSwitches();
+	}
 
     public void FadeMusicMenu()
     {
@@ -441,6 +472,7 @@ public class SoundManager : PersistentSingleton<SoundManager>
         if (currentMainSoundElement == null || !currentMainSoundElement.IsPlaying())
         {
             currentMainSoundElement = newPlayer;
+            ApplySoundSwitches();
             newPlayer.Play();
         }
         else

@@ -74,6 +74,51 @@ public class PopupTests
 		}
 	}
 
+	// The options popup's sound switch silences the game's sounds (a button click) and its music
+	// switch the music (the menu music, a player on the Music mixer); Tapjoy's view mutes both
+	// while it shows.
+	[Fact]
+	public void TheSoundAndMusicSwitchesSilenceTheGameAndTapjoysViewMutesBoth()
+	{
+		using (MenuScene scene = new MenuScene())
+		{
+			SoundManager sounds = SoundManager.Instance;
+			SoundPlayer sceneMusic = MenuScene.Add<SoundPlayer>(scene.root.transform, "Music", p => { p.mixer = SoundPlayer.MixerType.Music; p.source = p.GetComponent<AudioSource>(); });
+			Func<SoundPlayer, bool> audible = p => !p.source.mute && (p.source.ignoreListenerVolume || AudioListener.volume > 0f);
+			try
+			{
+				scene.Load();
+				Assert.True(sounds.menuMusic.source.isPlaying);
+				PopupHelper.ShowOptionsPopup();
+				MenuScene.Settle();
+				SwitchButton[] switches = PopupHelper.Instance.activePopupController.GetComponentsInChildren<SwitchButton>();
+				MenuScene.Tap(switches.First(s => s.type == SwitchButton.SwitchButtonType.Sound));
+				Assert.False(audible(sounds.buttonClick));
+				Assert.True(audible(sounds.menuMusic));
+				Assert.True(audible(sceneMusic));
+				MenuScene.Tap(switches.First(s => s.type == SwitchButton.SwitchButtonType.Music));
+				Assert.False(audible(sounds.menuMusic));
+				Assert.False(audible(sceneMusic));
+
+				Options.soundOn = Options.musicOn = true;
+				Assert.True(audible(sounds.buttonClick));
+				Assert.True(audible(sounds.menuMusic));
+				TapjoyManager.HandleViewDidOpen(0);
+				Assert.False(audible(sounds.buttonClick));
+				Assert.False(audible(sounds.menuMusic));
+				TapjoyManager.HandleViewDidClose(0);
+				Assert.True(audible(sounds.buttonClick));
+				Assert.True(audible(sounds.menuMusic));
+			}
+			finally
+			{
+				Options.Mute = false;
+				Options.soundOn = Options.musicOn = true;
+			}
+			Assert.Empty(scene.errors);
+		}
+	}
+
 	// A pad button rebound to back in the rebind window goes back: on Main it asks whether to quit.
 	[Fact]
 	public void APadButtonReboundToBackOpensTheExitPopupOnMain()

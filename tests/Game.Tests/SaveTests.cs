@@ -105,7 +105,8 @@ public class SaveTests : IDisposable
 	}
 
 	// The Play Games account holds a save made on another device (xp 500); this device has played
-	// on without it (xp 120). Signing in before the prefs are loaded compares the two.
+	// on without it (xp 120). The next start, signed in, compares the two; the sign-in answers at
+	// once here, so the popup is up in the start's own frame.
 	[Theory]
 	[InlineData(true, 500)]
 	[InlineData(false, 120)]
@@ -122,8 +123,12 @@ public class SaveTests : IDisposable
 		helper.conflictPopup = prefab;
 		int animations = PopupHelper.popupAnimationCount;
 
-		Global.prefsLoaded = false;
 		PlayGameServices.TestSignIn("player");
+		// A new run of the game, whose prefs are not loaded yet.
+		Global.prefsLoaded = false;
+		new GameObject("MainLoader").AddComponent<MainLoader>();
+		EngineHost.Step();
+		Assert.False(Global.prefsLoaded);
 		ConflictPopup popup = (ConflictPopup)helper.activePopupController;
 		Assert.Equal("120", popup.labels[0].display.text);
 		Assert.Equal("500", popup.labels[4].display.text);

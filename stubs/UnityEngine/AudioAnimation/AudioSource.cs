@@ -21,6 +21,10 @@ namespace UnityEngine
 
 		public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
+		public bool mute { get; set; }
+
+		public bool ignoreListenerVolume { get; set; }
+
 		public float volume
 		{
 			get { return volumeValue; }
