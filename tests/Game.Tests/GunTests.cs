@@ -68,10 +68,13 @@ public class GunTests : IDisposable
 	// The page's parts, wired as the scene wires them, set up by the menu's start and then shown.
 	internal static GunSelectionController WeaponPage(StoreScene scene)
 	{
-		BundleConfig();
-		MainMenuController menu = scene.MenuBars(Global.MenuPages.Gun);
+		return WeaponPage(scene.MenuBars(Global.MenuPages.Gun), scene.root);
+	}
 
-		GameObject go = StoreScene.Child(scene.root, "WeaponPage");
+	internal static GunSelectionController WeaponPage(MainMenuController menu, GameObject root)
+	{
+		BundleConfig();
+		GameObject go = StoreScene.Child(root, "WeaponPage");
 		go.SetActive(false);
 		GunSelectionController gsc = go.AddComponent<GunSelectionController>();
 		gsc.mainMenuController = menu;
@@ -150,9 +153,6 @@ public class GunTests : IDisposable
 		bundles.downloadAssistant.progresBar = bundles.downloadAssistant.gameObject.AddComponent<SpriteRenderer>();
 		bundles.downloadAssistant.progresBar.sharedMaterial = new Material(Shader.Find("Progress"));
 		bundles.downloadAssistant.statusLabel = Label(bundles.downloadAssistant.gameObject, "Status");
-		// The menu's offer camera shows an offered gun with the page's cameras and bundles.
-		menu.specialOfferCam.gunBundleManager = bundles;
-		menu.specialOfferCam.cameraController = cams;
 		bundles.downloadAssistant.actionBtn = PriceButton(bundles.downloadAssistant.gameObject, "Action");
 		gsc.gunPopups = Add<GunPopups>(go, "Popups");
 		gsc.gunPopups.gunSelectionController = gsc;

@@ -95,24 +95,93 @@ public class MenuTests
 		}
 	}
 
-	// At the step that asks for the gun page, the menu tutorial points at play; going to the gun
-	// page moves it on to buying the first gun, with that step's hint.
+	// The menu tutorial from the daily reward to the first contract, on the pages the menu
+	// shows: the claim asks for the gun page, the gun page for the first gun's buy, its play
+	// button for the map, the map for the main-contract mode, and a second tap on the mode starts
+	// the first contract through the mission loader.
 	[Fact]
-	public void TheMenuTutorialMovesOnWhenTheGunPageItAsksForOpens()
+	public void TheMenuTutorialLeadsFromTheDailyRewardToTheFirstContract()
 	{
-		using (MenuScene scene = new MenuScene(TutorialStep.GoToWeaponMenu))
+		using (MenuScene scene = new MenuScene(TutorialStep.ClaimReward))
 		{
+			PrefsContainer prefs = PlayerPrefsController.prefsContainer;
+			string dailyDate = prefs.lastDailyDate;
+			int dailyTier = prefs.lastDailyRewardTier, energy = PlayerData.energy, gold = PlayerData.gold, gun = PlayerData.equippedGunID;
+			// The daily, gun and map pages as the menu scene holds them, the map's background on
+			// the map page, and the gun page's play button.
+			MapPageObjects.AddPopups();
+			DailyItemController daily = scene.menu.dailyItemController = MapPageObjects.Add<DailyItemController>(scene.root.transform);
+			daily.animationManager = scene.anims;
+			scene.root.GetComponentInChildren<SpriteOneManager>(true).usableItems = new Sprite[10];
+			MapPageObjects.Add<ItemBar>(scene.root.transform);
+			MissionSelectionController map = scene.menu.missionSelectionController = scene.anims.mapBGManager.missionSelectionController = MapPageObjects.MapPage(scene.root.transform);
+			GunSelectionController guns = scene.menu.gunSelectionController = GunTests.WeaponPage(scene.menu, scene.root);
+			guns.gameObject.SetActive(false);
+			MenuPlayButton gunPlay = MenuScene.Add<MenuPlayButton>(guns.transform.parent, "GunPagePlay", b => { b.control = scene.menu; b.methodsToCalls = new[] { string.Empty, "OpenMapPage" }; });
 			BasicButton play = MenuScene.Add<BasicButton>(scene.root.transform, "Play", b => { b.control = scene.menu; b.methodToCall = "OpenGunPage"; });
-			scene.Load();
-			TutorialElement hint = MenuTutorialController.Instance.elementsHolder.GetElement(0);
-			Assert.Equal("tutorial_9", hint.label.id);
-			MenuScene.Settle();
+			Resources.AddAsset(MissionLoader.prefabName, MissionStartTests.MissionLoaderPrefab());
+			// The first menu visit of the session offers today's reward, not claimed yet.
+			Global.firstTime = true;
+			prefs.lastDailyDate = null;
+			prefs.lastDailyRewardTier = 0;
+			PlayerData.energy = 10;
+			try
+			{
+				scene.Load();
+				MenuScene.Settle();
+				daily.Claim();
+				EngineHost.Run(15);
+				Assert.Equal(TutorialStep.GoToWeaponMenu, TutorialManager.step);
 
-			MenuScene.Tap(play);
-			EngineHost.Run(15);
-			Assert.Equal(TutorialStep.BuyFirstGun, TutorialManager.step);
-			Assert.Equal("tutorial_10", hint.label.id);
-			Assert.Empty(scene.errors);
+				MenuScene.Settle();
+				MenuScene.Tap(play);
+				guns.gameObject.SetActive(true); // as the page's slide-in clip shows it
+				EngineHost.Run(15);
+				Assert.Equal(TutorialStep.BuyFirstGun, TutorialManager.step);
+				Assert.Equal("tutorial_10", MenuTutorialController.Instance.elementsHolder.GetElement(0).label.id);
+
+				MenuScene.Settle();
+				guns.TryUpgradeGunWithGold(); // the gold price button
+				MenuScene.Settle();
+				MenuScene.Tap(StoreScene.ActivePopup.buttons[0].button.script);
+				EngineHost.Run(15);
+				Assert.Equal(TutorialStep.GoToMapMenu, TutorialManager.step);
+				Assert.Equal(GunStatus.Owned, PlayerData.GetGunStatus(guns.selectedGunGroup));
+
+				MenuScene.Settle();
+				MenuScene.Tap(gunPlay);
+				map.gameObject.SetActive(true);
+				EngineHost.Run(15);
+				Assert.Equal(TutorialStep.ChooseMainContractMode, TutorialManager.step);
+				Assert.Equal(Global.MenuPages.Map, Global.ActivePage);
+
+				// The mode takes no tap while the page's slide-in is still counted.
+				MenuScene.Settle();
+				map.missionStats.missionHandler.OnClick(Vector2.zero);
+				EngineHost.Run(15);
+				Assert.Equal(TutorialStep.PlayMainContract, TutorialManager.step);
+
+				MenuScene.Settle();
+				map.missionStats.missionHandler.OnClick(Vector2.zero);
+				EngineHost.Run(10);
+				Assert.IsType<MissionLoader>(BaseLoader.instance);
+				Assert.Equal("Map1Harbor", Global.levelToLoad);
+				Assert.Equal(10 - map.selectedMission.energyCost, PlayerData.energy);
+				Assert.Empty(scene.errors);
+			}
+			finally
+			{
+				if (BaseLoader.instance != null)
+				{
+					BaseLoader.instance.ResetEvents();
+					UnityEngine.Object.DestroyImmediate(BaseLoader.instance.gameObject);
+				}
+				prefs.lastDailyDate = dailyDate;
+				prefs.lastDailyRewardTier = dailyTier;
+				PlayerData.energy = energy;
+				PlayerData.SetGold(gold);
+				PlayerData.equippedGunID = gun;
+			}
 		}
 	}
 }

@@ -207,7 +207,7 @@ public class MissionStartTests : IDisposable
 		for (int i = 0; i < 5; i++) Assert.Equal(i == mapNo - 1, map.paginationHandler.paginationBlocks[i].activeSelf);
 	}
 
-	static GameObject MissionLoaderPrefab()
+	internal static GameObject MissionLoaderPrefab()
 	{
 		GameObject prefab = GameObject.CreatePrefab(MissionLoader.prefabName);
 		MapPageObjects.Fill(prefab.AddComponent<MissionLoader>(), 0);

@@ -155,6 +155,9 @@ public class SpecialOfferTests : IDisposable
 		TutorialManager.step = TutorialStep.CompletedDailyHunt;
 		OfferPopup();
 		GunSelectionController page = GunTests.WeaponPage(scene);
+		// The menu's offer camera shows the offered gun with the page's cameras and bundles.
+		page.mainMenuController.specialOfferCam.gunBundleManager = page.gunBundleManager;
+		page.mainMenuController.specialOfferCam.cameraController = page.gunSelecionCameraController;
 		scene.ItemBar();
 		try
 		{
