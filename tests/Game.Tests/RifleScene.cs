@@ -6,7 +6,7 @@ using UnityStandardAssets.ImageEffects;
 
 // A mission scene as MissionInitializer finds it, built in code: the player with its cameras, the
 // game and GUI controllers, the kill cam, a spawner with one route, and the prefabs the mission
-// loads by name: the rifle ("Weapon1Prefab", its scope "Scope2/Scope", the hero's gun
+// loads by name: the rifle (for gun 1 "Weapon1Prefab", its scope "Scope2/Scope", the hero's gun
 // "PostGameWeapon1"), the enemy ("Enemy2": a body quad and a head quad, tagged for the DRC casts)
 // and the kill cam's bullet. Start runs MissionInitializer (Awake, then its Start coroutine) as a
 // direct start, with the bundle server up, until the game has started and the rifle can fire;
@@ -29,14 +29,15 @@ public sealed class RifleScene
 	GameMissionData missionData;
 
 	// The enemy starts its route the given distance ahead of the player, who stands at the origin
-	// and looks along +z.
-	public static RifleScene Start(float enemyDistance = 30f)
+	// and looks along +z. The player has the given gun equipped, and the tutorial is at the given
+	// step (by default all done).
+	public static RifleScene Start(float enemyDistance = 30f, int gunID = 1, TutorialStep tutorial = TutorialStep.TutorialFinished)
 	{
 		TestGame.Start();
 		RifleScene scene = new RifleScene { step = TutorialManager.step, gunID = PlayerData.equippedGunID, debugStart = MainLoader.debugStart, status = GameStatusHolder.gameStatus, missionData = PlayerData.selectedMissionGameData };
 		Application.logMessageReceived += scene.Log;
-		TutorialManager.step = TutorialStep.TutorialFinished;
-		PlayerData.equippedGunID = 1;
+		TutorialManager.step = tutorial;
+		PlayerData.equippedGunID = gunID;
 		PlayerData.selectedMissionGameData = new GameMissionData(GameDataHolder.missions[1], MissionModes.Mission);
 		MainLoader.debugStart = true;
 		scene.Make(new Vector3(0f, 0f, enemyDistance));
@@ -88,13 +89,38 @@ public sealed class RifleScene
 		EngineHost.Step();
 	}
 
-	// The zoom button, then the animator's zoom-in and zoomed states.
+	// The zoom button, then the animator's zoom-in and zoomed states; the transition to zoom-in
+	// takes the ZoomIn trigger, as a trigger's transition does.
 	public void ZoomIn()
 	{
 		weapon.Zoom();
+		weapon.weaponAnimator.animator.ResetTrigger("ZoomIn");
 		Animate("WeaponBase.ZoomIn", "GunViewPlayZoomIn");
 		EngineHost.Run(15);
 		Animate("WeaponBase.Zoomed", "ZoomedState");
+	}
+
+	// The post-game the mission ends in, as the scene has it: its controller's and the top bar's
+	// references filled as GameScene fills a scene's, the hero's win pose at its spot, the item
+	// sprites, the menu the mission was started from, and the persistent managers' prefabs (the
+	// stone loader).
+	public void AddPostGame()
+	{
+		GameScene.WirePersistent();
+		PostGameController post = mission.inGameController.postGameController;
+		post.topBarController.gameObject.SetActive(false);
+		GameScene.Wire(post, 3);
+		GameScene.Wire(post.topBarController, 3);
+		post.animHelper.anim.AddClip(new AnimationClip { name = "PostGameAnim" }, "PostGameAnim");
+		mission.gameGUI.topBarController = post.topBarController;
+		mission.spawnHolder = GameScene.Build<SpawnHolder>();
+		Hero hero = GameObject.CreatePrefab("HeroWin").AddComponent<Hero>();
+		// A hand for each gun group's gun.
+		hero.weaponTransforms = Enumerable.Range(0, 14).Select(i => Child(hero.gameObject, "Weapon" + i).transform).ToArray();
+		post.postGameHero.heroWinPrefab = hero.gameObject;
+		GameScene.Build<SpriteOneManager>().usableItems = new Sprite[100];
+		GameScene.Build<SpriteFourManager>().usableItems = new Sprite[100];
+		MainMenuController.instance = GameScene.Build<MainMenuController>(false);
 	}
 
 	// Turns the player's view onto a point, as a drag does.
@@ -115,7 +141,7 @@ public sealed class RifleScene
 
 	void Make(Vector3 enemyPosition)
 	{
-		AddPrefabs();
+		AddPrefabs(GameDataHolder.guns[PlayerData.equippedGunID]);
 		AddSoundManagerParts();
 		root = new GameObject("Mission");
 		root.SetActive(false);
@@ -175,6 +201,7 @@ public sealed class RifleScene
 		GUIController guiController = Child(root, "GUIController").AddComponent<GUIController>();
 		guiController.gameGUI = gui;
 		guiController.postGameGUI = Child(root, "PostGameGUI");
+		guiController.postGameGUI.SetActive(false);
 		guiController.currentAmmo = Label<StringLabel>(guiController.gameObject, "Ammo");
 		guiController.objectiveText = Label<StringLabel>(guiController.gameObject, "Objective");
 		guiController.flashBG = Child(gui, "Flash").AddComponent<MeshRenderer>();
@@ -204,8 +231,8 @@ public sealed class RifleScene
 		game.inGameHeroModel.renderers = new List<Renderer>();
 		game.inGameHeroModel.animations = new List<Animation>();
 		game.inGameHeroModel.aimCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		game.postGameController = Child(root, "PostGame").AddComponent<PostGameController>();
-		game.postGameController.gameObject.SetActive(false);
+		// The post-game's controller is on the post-game GUI, hidden in play.
+		game.postGameController = Child(guiController.postGameGUI, "PostGame").AddComponent<PostGameController>();
 		TopBarController topBar = game.postGameController.topBarController = Child(root, "TopBar").AddComponent<TopBarController>();
 		GameObject topButtons = Child(topBar.gameObject, "Buttons");
 		topButtons.SetActive(false);
@@ -245,9 +272,11 @@ public sealed class RifleScene
 		mission.gameGUI = gameGUI;
 		mission.fpsInputController = root.AddComponent<FPSInputController>();
 		mission.bonuses = root.AddComponent<Bonuses>();
-		mission.enemyDetect = root.AddComponent<EnemyDetect>();
+		mission.enemyDetect = gameGUI.enemyDetect = root.AddComponent<EnemyDetect>();
 		mission.missionEnemyBundles = root.AddComponent<MissionEnemyBundles>();
 		mission.tutorialPositioner = root.AddComponent<TutorialPositionersHolder>();
+		// The move buttons' anchors for the tutorial's bubbles.
+		foreach (string name in new[] { "moveLeftBtn", "moveRightBtn" }) mission.tutorialPositioner.tutorialPositions.Add(name, Child(gameGUI.moveButtons, name).AddComponent<TutorialPositioner>());
 		mission.sceneShaders = root.AddComponent<SceneShaders>();
 		mission.sceneShaders.variants = new ShaderVariantCollection();
 		mission.qteManager = Child(root, "QTE").AddComponent<QTEManager>();
@@ -306,9 +335,9 @@ public sealed class RifleScene
 		return prefab;
 	}
 
-	static void AddPrefabs()
+	static void AddPrefabs(Gun gun)
 	{
-		GameObject rifle = Prefab("Weapon1Prefab");
+		GameObject rifle = Prefab("Weapon" + gun.gunID + "Prefab");
 		Weapon weapon = rifle.AddComponent<Weapon>();
 		weapon.gunViewCamera = Camera(rifle, "GunCamera");
 		GameObject animated = Child(rifle, "Animated");
@@ -326,7 +355,7 @@ public sealed class RifleScene
 		magazines.Water = Child(rifle, "UnderwaterMagazine");
 		weapon.weaponShootHelper.scopePivot = Enumerable.Range(0, 3).Select(i => Child(rifle, "ScopePivot" + i).transform).ToArray();
 
-		Scope scope = Prefab("Scope2/Scope").AddComponent<Scope>();
+		Scope scope = Prefab("Scope" + gun.scopeID + "/Scope").AddComponent<Scope>();
 		scope.fakeGlass = Child(scope.gameObject, "Glass");
 		scope.fakeGlass.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 		scope.alphaManager = scope.fakeGlass.AddComponent<AlphaPulseMeshRenderer>();
@@ -356,10 +385,10 @@ public sealed class RifleScene
 		Prefab("MuzzleFlash").AddComponent<Animation>().AddClip(new AnimationClip(), "MuzzleFlashKillCam");
 		Prefab("ShotParticleZoom").AddComponent<ParticleSystem>();
 
-		GunPreview fakeGun = Prefab("PostGameWeapon1").AddComponent<GunPreview>();
-		fakeGun.gunID = 1;
+		GunPreview fakeGun = Prefab("PostGameWeapon" + gun.gunID).AddComponent<GunPreview>();
+		fakeGun.gunID = gun.gunID;
 		fakeGun.aimAnimation = fakeGun.gameObject.AddComponent<Animation>();
-		fakeGun.aimAnimation.AddClip(new AnimationClip(), "anim_All_1");
+		fakeGun.aimAnimation.AddClip(new AnimationClip(), "anim_All_" + gun.gunID);
 		fakeGun.weaponRenderer = fakeGun.gameObject.AddComponent<MeshRenderer>();
 		fakeGun.weaponHolder = Child(fakeGun.gameObject, "WeaponHolder").transform;
 		fakeGun.barrelEnd = Child(fakeGun.gameObject, "BarrelEnd").transform;
