@@ -1,3 +1,4 @@
+using System.Collections;
 using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -52,9 +53,7 @@ public class MainLoader : MonoBehaviour
 		// across the scene loads; each table reloads as its tab is saved.
 		DontDestroyOnLoad(TSVLoader.Instance.gameObject);
 		GameDataHolder.DownloadAllData();
-		Global.LateInit();
 
-		EnergyManager.Init();
 		DailyItemController.SetupNotif();
 		DailyMissionManager.SetupNotif();
 		DailyHuntingMissionHelper.SetupNotif();
@@ -65,18 +64,41 @@ public class MainLoader : MonoBehaviour
 
 		SpecialOfferManager.LoadPrefs();
 		SpecialOfferManager.SetupNotif();
-		SpecialOfferManager.LoadActiveOffer();
-		SpecialOfferManager.TryActivateOffer();
 
 		GameStatusHolder.gameStatus = GameStatus.Menu;
 
 		Global.dataLoaded = true;
 
+		// The sign-in answers while the menu is up, so the start ends from there.
+		DontDestroyOnLoad(gameObject);
+		StartCoroutine(EndOnTheLoadedSave());
+
+		SceneManager.LoadScene(MenuScene);
+	}
+
+	/// <summary>
+	/// The sign-in's outcome replaces the save read at the start, so what changes the save waits
+	/// for it: the session count, the energy refilled over the time away and the special offers.
+	/// </summary>
+	private IEnumerator EndOnTheLoadedSave()
+	{
+		while (!Global.prefsLoaded)
+		{
+			yield return null;
+		}
+
+		Global.LateInit();
+
+		EnergyManager.Init();
+
+		SpecialOfferManager.LoadActiveOffer();
+		SpecialOfferManager.TryActivateOffer();
+
 		UnityEngine.Debug.Log("Start: " + GameDataHolder.guns.Count + " guns, " + GameDataHolder.missions.Count + " missions, "
 			+ GameDataHolder.enemies.Count + " enemies, " + GameDataHolder.shopItems.Count + " shop items; gold "
 			+ PlayerData.gold + ", diamonds " + PlayerData.diamonds + ", energy " + PlayerData.energy + ", rank " + PlayerData.rank + ", session " + PlayerData.sessionCnt);
 
-		SceneManager.LoadScene(MenuScene);
+		Destroy(gameObject);
 	}
 
 	/// <summary>

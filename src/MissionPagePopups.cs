@@ -124,7 +124,7 @@ public class MissionPagePopups : MonoBehaviour
         // This is registered before the popup exists, so an ad that finishes reaches
         // VideoRewardAdded. The popup closes only on a successful reward, and a failed video
         // leaves it open.
-        AdManager.SetOnVideoEnded(VideoRewardAdded, 7, 1); //Set callback
+        AdManager.SetOnVideoEnded(VideoRewardAdded, GameDataHolder.shopFreeResourceItems[3].shopItemPurchaseItemIDs[0], GameDataHolder.shopFreeResourceItems[3].shopItemPurchaseItemAmount[0]); //Set callback
         //Show generic popup with 2 buttons
         Hashtable fields = new Hashtable();
         fields.Add("BtnAction", new BasicPopupController.PopupButtonAction[2] { new BasicPopupController.PopupButtonAction(AdManager.PlayRewardedVideoDelayed), new BasicPopupController.PopupButtonAction(missionSelectionController.GoToEnergyShop) });

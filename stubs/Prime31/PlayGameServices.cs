@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Google Play Game Services plugin (vendor): not signed in unless a test signs in; saved-game snapshots and leaderboard scores are kept in memory while signed in; no UI is shown.
+// Stand-in for Prime31's Google Play Game Services plugin (vendor): not signed in unless a test signs in; the silent sign-in answers from the frame loop a short while after the call, as over the network; saved-game snapshots and leaderboard scores are kept in memory while signed in; no UI is shown.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,6 +7,8 @@ namespace Prime31
 	public static class PlayGameServices
 	{
 		const string notSignedIn = "not signed in";
+		// Seconds that the silent sign-in's answer takes to come back.
+		const float answerDelay = 0.2f;
 
 		static bool signedIn;
 		static string playerId;
@@ -21,8 +23,23 @@ namespace Prime31
 		// A silent sign-in only finds a player who signed in before, and only a test signs in.
 		public static void attemptSilentAuthentication()
 		{
-			if (signedIn) GPGManager.RaiseAuthenticationSucceeded(playerId);
-			else GPGManager.RaiseAuthenticationFailed(notSignedIn);
+			GameObject answer = new GameObject("PlayGameServicesSignIn");
+			Object.DontDestroyOnLoad(answer);
+			answer.AddComponent<SignInAnswer>().due = Time.unscaledTime + answerDelay;
+		}
+
+		// Carries a silent sign-in's answer across scene loads until it is due.
+		class SignInAnswer : MonoBehaviour
+		{
+			internal float due;
+
+			void Update()
+			{
+				if (Time.unscaledTime < due) return;
+				Destroy(gameObject);
+				if (signedIn) GPGManager.RaiseAuthenticationSucceeded(playerId);
+				else GPGManager.RaiseAuthenticationFailed(notSignedIn);
+			}
 		}
 
 		// There is no leaderboard screen to open.

@@ -1,4 +1,5 @@
 using System;
+using MIVEFEN.ProjectPluginParameters;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,7 +11,7 @@ public class MissionStartTests : IDisposable
 	readonly GameObject scene;
 	readonly TutorialStep step = TutorialManager.step;
 	readonly Global.MenuPages page;
-	readonly int energy, gun, tier, boostHints, boss, map2Missions;
+	readonly int energy, gun, tier, latestTier, boostHints, boss, map2Missions;
 
 	public MissionStartTests()
 	{
@@ -20,6 +21,7 @@ public class MissionStartTests : IDisposable
 		energy = PlayerData.energy;
 		gun = PlayerData.equippedGunID;
 		tier = PlayerData.latestPlayedTier;
+		latestTier = PlayerPrefsController.prefsContainer.latestTier;
 		boostHints = PopupHelper.itemHelperPopupCnt;
 		boss = PlayerPrefsController.prefsContainer.latestBossUnlockedID;
 		map2Missions = PlayerPrefsController.prefsContainer.latestMissionsUnlocked[1];
@@ -46,6 +48,7 @@ public class MissionStartTests : IDisposable
 		PlayerData.latestPlayedTier = tier;
 		PlayerPrefsController.prefsContainer.latestBossUnlockedID = boss;
 		PlayerPrefsController.prefsContainer.latestMissionsUnlocked[1] = map2Missions;
+		PlayerPrefsController.prefsContainer.latestTier = latestTier;
 	}
 
 	MissionSelectionController OpenMap(int map, MissionModes mode)
@@ -136,7 +139,8 @@ public class MissionStartTests : IDisposable
 	}
 
 	// With too little energy the chain stops at the not-enough-energy popup, which closes itself
-	// once the energy covers the mission.
+	// once the energy covers the mission; its video pays the energy that its sign promises (2 on
+	// tier 4).
 	[Fact]
 	public void TooLittleEnergyOpensTheNotEnoughEnergyPopup()
 	{
@@ -152,6 +156,16 @@ public class MissionStartTests : IDisposable
 		EngineHost.Run(150);
 		PlayerData.energy = 1;
 		Assert.Null(ActivePopup());
+
+		PlayerData.energy = 0;
+		PlayerPrefsController.prefsContainer.latestTier = 4;
+		MoPub.FillRewardedVideo(ParameterManager.Instance.Get("ads_mopub_fs_video"));
+		map.PlayLevel();
+		EngineHost.Run(150);
+		map.topBarController.gameObject.SetActive(true); // shown with the page, as the menu shows it
+		MenuScene.Tap(ActivePopup().buttons[0].button.script);
+		EngineHost.Run(30);
+		Assert.Equal(2, PlayerData.energy);
 	}
 
 	// The page's arrows page on from map 1 to map 2: its name and page mark, its missions locked

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MIVEFEN.LitJson;
 using Prime31;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job 5: the player saved through PlayerPrefsController into PlayerPrefs and the Play Games
@@ -104,19 +105,22 @@ public class SaveTests : IDisposable
 		Assert.Equal(1, PlayerData.rank);
 	}
 
-	// The Play Games account holds a save made on another device (xp 500); this device has played
-	// on without it (xp 120). The next start, signed in, compares the two; the sign-in answers at
-	// once here, so the popup is up in the start's own frame.
+	// The Play Games account holds a save made on another device (xp 500, gold 3100); this device
+	// has played on without it (xp 120, gold 920). The next start, signed in, loads the menu on the
+	// local save; the sign-in answers a few frames later, over the menu, and the popup offers both.
+	// The choice wins, the gold the menu then earns is saved, and the start after reads it back.
 	[Theory]
-	[InlineData(true, 500)]
-	[InlineData(false, 120)]
-	public void ACloudConflictOffersBothSavesAndTheChoiceWins(bool chooseCloud, int xp)
+	[InlineData(true, 500, 3100)]
+	[InlineData(false, 120, 920)]
+	public void ACloudConflictOffersBothSavesAndTheChoiceWins(bool chooseCloud, int xp, int gold)
 	{
 		PlayGameServices.TestSignIn("player");
 		PlayerData.xp = 500;
+		PlayerData.SetGold(3100);
 		PlayerPrefsController.Instance.QuickSavePrefs();
 		PlayGameServices.TestSignOut();
 		PlayerData.xp = 120;
+		PlayerData.SetGold(920);
 		PlayerPrefsController.Instance.QuickSavePrefs();
 		GameObject prefab = ConflictPopupPrefab();
 		PopupHelper helper = PersistentSingleton<PopupHelper>.Instance;
@@ -127,15 +131,21 @@ public class SaveTests : IDisposable
 		// A new run of the game, whose prefs are not loaded yet.
 		Global.prefsLoaded = false;
 		new GameObject("MainLoader").AddComponent<MainLoader>();
-		EngineHost.Step();
+		EngineHost.Run(30);
+		Assert.Equal(MainLoader.MenuScene, SceneManager.GetActiveScene().name);
 		Assert.False(Global.prefsLoaded);
 		ConflictPopup popup = (ConflictPopup)helper.activePopupController;
+		Assert.True(popup);
 		Assert.Equal("120", popup.labels[0].display.text);
 		Assert.Equal("500", popup.labels[4].display.text);
 		if (chooseCloud) popup.DoAction2(); else popup.DoAction1();
 
 		Assert.True(Global.prefsLoaded);
 		Assert.Equal(xp, PlayerData.xp);
+		ShopController.ChangeGoldBalance(5, 1f);
+		EngineHost.Run(60);
+		PlayerPrefs.Save();
+		Assert.Contains("gold " + (gold + 5) + ",", StartTests.Start(TestGame.DataPath, 30));
 		helper.activeAnimationHelper = null;
 		helper.activePopup = null;
 		helper.activePopupController = null;

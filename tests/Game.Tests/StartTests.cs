@@ -20,7 +20,7 @@ public class StartTests : IDisposable
 		return Start(dataPath, frames);
 	}
 
-	static string Start(string dataPath, int frames)
+	internal static string Start(string dataPath, int frames)
 	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" " + frames)
 		{
@@ -41,7 +41,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void StartLoadsTheContentAndANewPlayerThenTheMenu()
 	{
-		string output = Start(5);
+		string output = Start(30);
 		Assert.Contains("Start: 210 guns, 31 missions, 14 enemies, 33 shop items; gold 500, diamonds 15, energy 10, rank 1, session 1", output);
 		Assert.Contains("Scene loaded: MenuNEW", output);
 		Assert.DoesNotContain("Exception", output);
@@ -59,6 +59,6 @@ public class StartTests : IDisposable
 		EngineHost.Run(60);
 		PlayerPrefs.Save();
 
-		Assert.Contains("gold 1234, diamonds 15, energy 10, rank 1, session 2", Start(TestGame.DataPath, 5));
+		Assert.Contains("gold 1234, diamonds 15, energy 10, rank 1, session 2", Start(TestGame.DataPath, 30));
 	}
 }

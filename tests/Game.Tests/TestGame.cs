@@ -19,6 +19,7 @@ public static class TestGame
 		EngineHost.frameTime = 1f / 30f;
 		Prefabs.AddStartPrefabs();
 		new GameObject("MainLoader").AddComponent<MainLoader>();
-		EngineHost.Run(2);
+		// The start ends on the save that the sign-in's answer loads, a few frames into the menu.
+		EngineHost.Run(30);
 	}
 }
