@@ -417,7 +417,8 @@ public class AlertManager : MonoBehaviour, IReset
 
 				// All other routes of the stunned enemy are dropped so each enemy gets exactly one
 				// route.
-				alertRouteList.RemoveAll(x => x.Enemy == alertRouteList[validIndex].Enemy);
+				var stunnedEnemy = alertRouteList[validIndex].Enemy;
+				alertRouteList.RemoveAll(x => x.Enemy == stunnedEnemy);
 			}
 			// The delay grows by 0.125 s on every pass, whether or not a route was placed this
 			// pass.
@@ -477,7 +478,8 @@ public class AlertManager : MonoBehaviour, IReset
 					// added twice and Add does not throw.
 					routeSetedDictionary.Add(alertRouteList[validIndex].Enemy, reactionTime);
 					alertRouteList[validIndex].SetRouteToEnemy(reactionTime);
-					alertRouteList.RemoveAll(x => x.Enemy == alertRouteList[validIndex].Enemy);
+					var placedEnemy = alertRouteList[validIndex].Enemy;
+					alertRouteList.RemoveAll(x => x.Enemy == placedEnemy);
                 }
                 else if (canIgnoreCrossListSize)
                     canIgnoreCrossListSize = false;
