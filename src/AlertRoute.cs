@@ -138,7 +138,7 @@ public class AlertRoute
         // The reaction outlasts this stretch, so the stretch ends still in the Reaction state; end
         // is true only when the stretch and the reaction finish together.
         if (s >= distance)
-                return new ReactionTimeData {v = WalkSpeed, time = GetTimeFromSpeed(distance, v0, RunSpeed), end = s == distance };
+                return new ReactionTimeData {v = WalkSpeed, time = GetTimeFromSpeed(distance, v0, WalkSpeed), end = s == distance };
             else            
             return new ReactionTimeData {distance = s, end=true,time = reactionTime, v = v0 + acceleration * reactionTime };
     }
@@ -422,7 +422,7 @@ public class AlertRoute
                     }
                     else if (secondTurnData != null)
                     {
-                        offsetDistance = distanceBetweenPoints - enemy.TurnDistance / enemy.CurrentTurnData.DistFirstHalf*enemy.CurrentTurnData.distP0;
+                        offsetDistance = distanceBetweenPoints - enemy.CurrentTurnData.distP0 + enemy.TurnDistance / enemy.CurrentTurnData.DistFirstHalf*enemy.CurrentTurnData.distP0;
                         forward = false;
                     }
 
@@ -461,7 +461,7 @@ public class AlertRoute
                             // The forward stretch starts after the first turn, so its own distance
                             // is measured from there.
                             if (firstTurnData != null)
-                                changedDist -= firstTurnData.Value.turnData.distP0;
+                                changedDist -= firstTurnData.Value.turnData.distP3;
                             TimeData timeData = GetForwardTimeData(forwardData.Value.v, changedDist, forwardData.Value.alertState, additionalAlertCooldown, 0);
                             crossPointTimeList.Add(new CrossPointTime { crossPoint = crossPointList[i], time = timeData.time + forwardData.Value.time });
                         }
@@ -516,6 +516,7 @@ public class AlertRoute
                 {
 
                     pointRouteData.Add(new RouteData { time = time, alertState = timeData.alertState, segmentType = SegmentType.FirstTurn, turnData = prevTurnData, v = timeData.v });
+                    isTurning = false;
                     // The reaction offset is the part of reactionTime not yet used, so a reaction
                     // that spans several pieces ends at the same moment.
                     timeData = GetStartTurnTimeData(timeData.v, enemy.TurnDistance, prevTurnData, timeData.alertState, additionalAlertCooldown,timeData.alertState == AlertState.Reaction? reactionTime-time:0);
