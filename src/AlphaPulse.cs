@@ -253,11 +253,13 @@ public abstract class AlphaPulse : MonoBehaviour, ITime
 
     public void ForceFadeOut()
     {
+        StopAllCoroutines();
         ChangeState(AnimState.FadeOut);
     }
 
     public void ForceFadeIn()
     {
+        StopAllCoroutines();
         ChangeState(AnimState.FadeIn);
     }
 
@@ -274,7 +276,7 @@ public abstract class AlphaPulse : MonoBehaviour, ITime
 		
 		while (t < 1f && alpha > minAlpha)
 		{
-			alpha = startAlpha - fadeInCurve.Evaluate (t) * (startAlpha - minAlpha);
+			alpha = startAlpha - fadeOutCurve.Evaluate (t) * (startAlpha - minAlpha);
             SetRendererAlpha(alpha);
 			t += timeScale * Time.deltaTime / periodTime;
 			yield return null;
@@ -294,7 +296,7 @@ public abstract class AlphaPulse : MonoBehaviour, ITime
 		// This fades to 0 whatever minAlpha is, then hides the renderer.
 		while (t < 1f && alpha > 0)
 		{
-			alpha = startAlpha - fadeInCurve.Evaluate (t) * startAlpha;
+			alpha = startAlpha - fadeOutCurve.Evaluate (t) * startAlpha;
 			SetRendererAlpha(alpha);
 			t += timeScale * Time.deltaTime / periodTime;
 			yield return null;
