@@ -36,7 +36,7 @@ public sealed class AlphaPulseMultiple : AlphaPulse
     {
         for (int i = 0; i < renderers.Length; i++)
         {
-            renderers[i].SetRendererAlpha(a * renderers[i].GetMaxAlpha() - renderers[i].GetMinAlpha());
+            renderers[i].SetRendererAlpha(a * (renderers[i].GetMaxAlpha() - renderers[i].GetMinAlpha()) + renderers[i].GetMinAlpha());
         }
     }
 
