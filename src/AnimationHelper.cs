@@ -142,7 +142,7 @@ public class AnimationHelper : MonoBehaviour
 	{
 		this.anim[animName].wrapMode = WrapMode.Once;
 		this.anim[animName].time = time;
-		this.anim.Play();
+		this.anim.Play(animName);
 		this.anim.Sample();
 		this.anim.Stop();
 	}
