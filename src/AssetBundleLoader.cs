@@ -99,9 +99,10 @@ public class AssetBundleLoader
         {
             if (ConnectionState.IsInternetViaCarrier() == false || IsAllowedViaCarrier())
             {
-                // Unsigned subtraction: if the buffer exceeds free space the result wraps to a
-                // huge value and the space check passes.
-                if (AssetBundleManager.GetFreeSpaceBytes() - freeSpaceBuffer < GetBundleSize())
+                // Unsigned subtraction: the buffer is compared with free space first so the
+                // result cannot wrap.
+                var freeSpace = AssetBundleManager.GetFreeSpaceBytes();
+                if (freeSpace < freeSpaceBuffer || freeSpace - freeSpaceBuffer < GetBundleSize())
                 {
                     Complete(LoadingStatus.NoSpace);
                 }
