@@ -37,7 +37,7 @@ public class BasicSlider : AbstractButton, IClickable, IFlowItem {
 	/// </summary>
 	public void Awake(){
 		Init ();
-		lastPos = 0;
+		lastPos = sliderPos.x;
 	}
 
 	protected void Init() {
@@ -91,6 +91,7 @@ public class BasicSlider : AbstractButton, IClickable, IFlowItem {
     public void SetStartPosition(float newPosition){
         Init();
         sliderPos.x = newPosition;
+        lastPos = newPosition;
         t.localPosition = sliderPos;
     }
 
