@@ -67,7 +67,7 @@ public class Bokeh : MonoBehaviour
             float normDiff = Mathf.Abs(pm.range - myRotation) / 5;
             m_Particles[i].startSize = globalSize * size * Mathf.Lerp(1, 0.7f, normDiff);
             color.a = alpha * Mathf.Lerp(1, 0, normDiff) * globalAlpha;
-            if (pm.alphaWiggle > 0 && Time.time - pm.time > wiggleTime)
+            if (pm.alphaWiggle > 0 && Time.time - pm.time < wiggleTime)
             {
                 color.a *= alphaChange;
             }
@@ -75,6 +75,7 @@ public class Bokeh : MonoBehaviour
             {
                 pm.alphaWiggle = 0;
             }
+            particleModificators[i] = pm;
             m_Particles[i].startColor = color;
         }
         particles.SetParticles(m_Particles, liveParticles);
