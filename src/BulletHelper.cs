@@ -218,8 +218,8 @@ public static class BulletHelper
                             bestHitBox = HitBoxes.Get(currentHitboxType);
                             bestModificator = bestHitBox.GetModifier(enemyController.IsZombie());
                             exitHitLoop = true;
-                            // break leaves only the hits loop; exitHitLoop ends the enemy loop
-                            // once this enemy's remaining hitboxes are done.
+                            // break leaves the hits loop; the hitbox loop then stops and
+                            // exitHitLoop ends the enemy loop.
                             break;
                         }
                         else //determine best hit only for not desired shot
@@ -246,6 +246,9 @@ public static class BulletHelper
                         }
                     }
                 }
+
+                if (isDesiredShot)
+                    break;
             }
 
             // Only one enemy is examined: the first one hit, or the one where a stop was
