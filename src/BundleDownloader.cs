@@ -42,6 +42,8 @@ public class BundleDownloader : MonoBehaviour
     {
         StopAllCoroutines();
         AssetBundleManager.CancelDownload(id);
+        isDownloadingBundles = false;
+        SetForNoConnection();
     }
 
     private IEnumerator LoadBundles(bool loadConfig, System.Action OnSuccess)
