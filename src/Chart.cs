@@ -65,6 +65,10 @@ public class Chart : MonoBehaviour
 	
 	public void RemoveChart(string chartNam)
 	{
+		if (charts.TryGetValue(chartNam, out ChartData removed) && removed.lineRenderer != null)
+		{
+			Destroy(removed.lineRenderer.gameObject);
+		}
 		charts.Remove(chartNam);
 	}
 
