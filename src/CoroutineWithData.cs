@@ -19,7 +19,7 @@ public class CoroutineWithData {
 	private IEnumerator Run() {
 		while (target.MoveNext()) {
 			result = target.Current as UnityEngine.Object;
-			yield return result;
+			yield return target.Current;
 		}
 	}
 }
