@@ -14,18 +14,20 @@ public static class CrossPointManager
         public Point point2;
 
         /// <summary>
-        /// Strict bounds on both axes: a point exactly on an endpoint coordinate is not contained,
-        /// and a segment parallel to an axis contains nothing because its range on that axis is
-        /// empty.
+        /// Strict bounds on both axes: a point exactly on an endpoint coordinate is not contained.
+        /// For a segment parallel to an axis, that axis is not checked, since the point already
+        /// lies on the segment's line.
         /// </summary>
         public bool ContaintPoint(Vector2 position)
         {
             bool containsX = position.x > point1.transform.position.x && position.x < point2.transform.position.x
-                || position.x > point2.transform.position.x && position.x < point1.transform.position.x;
+                || position.x > point2.transform.position.x && position.x < point1.transform.position.x
+                || point1.transform.position.x == point2.transform.position.x;
             // The Vector2 carries the world Z in its y component, matching how GetCrossPoint
             // builds its points.
             bool containsZ = position.y > point1.transform.position.z && position.y < point2.transform.position.z
-                || position.y > point2.transform.position.z && position.y < point1.transform.position.z;
+                || position.y > point2.transform.position.z && position.y < point1.transform.position.z
+                || point1.transform.position.z == point2.transform.position.z;
 
             return containsX && containsZ;
         }
@@ -236,6 +238,11 @@ public static class CrossPointManager
         };
     }
 
+    private static bool IsVertical(LineSegment s)
+    {
+        return s.point1.transform.position.x == s.point2.transform.position.x;
+    }
+
     /// <summary>
     /// Intersection of two non-parallel lines; e.g. y = 2x and y = -x + 3 meet at x = 1, y = 2.
     /// </summary>
@@ -262,9 +269,15 @@ public static class CrossPointManager
 
             // Equal slopes mean parallel lines with no single crossing, which would divide by zero
             // below.
-            if (l1.a != l2.a)
+            bool vertical1 = IsVertical(lineSegment1);
+            bool vertical2 = IsVertical(lineSegment2);
+            if (vertical1 != vertical2 || !vertical1 && l1.a != l2.a)
             {
                 Vector2 crossPoint = GetCrossPoint(l1, l2);
+                if (vertical1)
+                    crossPoint = new Vector2(lineSegment1.point1.transform.position.x, l2.a * lineSegment1.point1.transform.position.x + l2.b);
+                else if (vertical2)
+                    crossPoint = new Vector2(lineSegment2.point1.transform.position.x, l1.a * lineSegment2.point1.transform.position.x + l1.b);
                 // The line intersection must lie inside both segments, not just on their extended
                 // lines.
                 if (lineSegment1.ContaintPoint(crossPoint) && lineSegment2.ContaintPoint(crossPoint))
