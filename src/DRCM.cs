@@ -498,7 +498,7 @@ public class DRCM : MonoBehaviour
                     // Edge Triangle intersection test
                     Vector3 direction2 = edgepoint2 - edgepoint1;
                     ray = new Ray(edgepoint1, direction2.normalized);
-                    if (RayTriangleIntersect(new DRCRay(ray), p0, p1, p2, direction2.magnitude)) {
+                    if (RayTriangleIntersect(new DRCRay(ray), p0, p1, p2, direction2.magnitude) || RayTriangleIntersect(new DRCRay(ray), p0, p2, p1, direction2.magnitude)) {
                         return true;
                     }
                 }
@@ -604,7 +604,7 @@ public class DRCM : MonoBehaviour
                     t = 1 - s;
                 }
                 else{
-                    s = -ek / ck;
+                    s = -dk / ak;
                     s = s < 0 ? 0 : s;
                     s = s > 1 ? 1 : s;
                     t = 0;
@@ -809,9 +809,10 @@ public class DRCM : MonoBehaviour
             // ignored.
             if (objectType == ObjectType.RigidMesh || objectType == ObjectType.SkinnedMesh)
             {
-                // The old list is cleared before it is replaced, so assigning the list this
-                // property already holds leaves it empty.
-                trianglesTags.Clear();
+                // The old list is cleared before it is replaced by a different list; assigning
+                // the list this property already holds keeps its contents.
+                if (!ReferenceEquals(trianglesTags, value))
+                    trianglesTags.Clear();
                 trianglesTags = value;
             }
             else
