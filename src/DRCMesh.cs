@@ -730,7 +730,8 @@ public class DRCMesh : DRCM
 
                     // Barycentric coordinates are taken before the hit point is mapped to world
                     // space, so they match the local vertices pt0 to pt2.
-                    Barycentric(oM.pt0, oM.pt1, oM.pt2, oM.I, out oM.hitInfo.barycentricCoordinate);
+                    Vector3 barycentric;
+                    Barycentric(oM.pt0, oM.pt1, oM.pt2, oM.I, out barycentric);
 
                     if (transformThe == WhatToTransform.ray)
                     {
@@ -746,6 +747,7 @@ public class DRCMesh : DRCM
                         oM.hitInfo.hitPoint = oM.I;
                         oM.hitInfo.hitNormal = oM.n;
                         oM.hitInfo.hitDistance = oM.hitDistance;
+                        oM.hitInfo.barycentricCoordinate = barycentric;
                         oM.hitInfo.triangleIndex = triangleIndex / 3;
                         oM.hitInfo.hitObjectType = objectType;
                         oM.hitInfo.drcmObject = this;
@@ -1447,9 +1449,9 @@ public class DRCMesh : DRCM
         List<int> trianglesTemp = new List<int>();
         List<Vector2> uvsTemp = new List<Vector2>();
 
-        // Normals come from sharedMesh even when the LOD mesh is in use. Vertices come from the
+        // Normals come from the LOD mesh when it is in use, else from sharedMesh. Vertices come from the
         // last bake, so they are current only after a cast or overlap has run TransformVertices.
-        Vector3[] normals = (renderComponent as SkinnedMeshRenderer).sharedMesh.normals;
+        Vector3[] normals = useLODMesh ? LODMesh.normals : (renderComponent as SkinnedMeshRenderer).sharedMesh.normals;
 
         for (int i = 0; i < triIDS.Count; i++)
         {
