@@ -63,9 +63,8 @@ public class DRCRay {
     public static DRCRay RayCastMouseClick(Camera cam, Vector2 mousePos)
     {
         Vector3 mouseScreenPos = cam.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, cam.nearClipPlane));
-        // Direction still uses Camera.main's position, so the ray follows cam only when cam is the
-        // main camera.
-        return new DRCRay(mouseScreenPos, (mouseScreenPos - Camera.main.transform.position).normalized);
+        // Direction runs from cam's position through that point.
+        return new DRCRay(mouseScreenPos, (mouseScreenPos - cam.transform.position).normalized);
     }
 
     public static DRCRay RayCastMainCam()
