@@ -80,6 +80,12 @@ public class DailyHuntingMissionHelper : MonoBehaviour
 		if (flag)
 		{
 			DailyHuntTimer.Run();
+			if (PlayerData.dailyHuntLocked != 1)
+			{
+				lockUpdater.HideTimer();
+				MissionSelectionController.instance.UnlockDailyHunt();
+				return;
+			}
 			lockUpdater.ShowTimer();
 			int dailyHuntLockReason = PlayerData.dailyHuntLockReason;
 			// Both lock reasons lock the hunt the same way; any other reason still runs the timer
