@@ -670,7 +670,7 @@ public class DailyItemController : MonoBehaviour, ILangUpdatable
 
 	public void SwapNext()
 	{
-		DailyItem dailyItem = GameDataHolder.dailyItems[Mathf.Clamp(rewardDay, 1, GameDataHolder.dailyItems.Count)];
+		DailyItem dailyItem = GameDataHolder.dailyItems[Mathf.Clamp(actualDay, 1, GameDataHolder.dailyItems.Count)];
 		rewardImage1.sprite = PersistentSingleton<SpriteManager>.Instance.GetLargeDiamondReward();
 		rewardName1.UpdateText("+ " + dailyItem.rewardQuant1);
 		rewardImage2.sprite = PersistentSingleton<SpriteManager>.Instance.GetUsableItem(dailyItem.rewardID2);
