@@ -183,6 +183,7 @@ public class EnemyAnimatorNew : MonoBehaviour
         }
 
         lastPos = transform.position;
+        vels[calCount % vels.Length] = Velocity2D;
         calCount++;
     }
 
