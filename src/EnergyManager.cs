@@ -84,6 +84,11 @@ public class EnergyManager : MonoBehaviour {
 
     static void GameWillPause()
     {
+        if (Instance != null && Instance.energyTimerC != null)
+        {
+            Instance.StopCoroutine(Instance.energyTimerC);
+        }
+        energyTimerActive = false;
     }
 
     static void GameWillResume()
