@@ -269,8 +269,8 @@ public class FileManager
 
         if (lines.Length > 0)
         {
-            // Column count comes from the header row. A later row with fewer tabs throws
-            // IndexOutOfRange, and extra cells are ignored.
+            // Column count comes from the header row. A later row with fewer tabs gets empty
+            // cells, and extra cells are ignored.
             int entryCount = lines[0].Split('\t').Length;
             for (int i = 0; i < stringMatrix.Length; i++) stringMatrix[i] = new String[entryCount];
 
@@ -279,7 +279,7 @@ public class FileManager
                 String[] entries = lines[line].Split('\t');
                 for (int entry = 0; entry < entryCount; entry++)
                 {
-                    stringMatrix[line][entry] = (entries[entry]);
+                    stringMatrix[line][entry] = entry < entries.Length ? entries[entry] : String.Empty;
                 }
             }
 
