@@ -34,6 +34,7 @@ public class FlowVisualizer : MonoBehaviour {
 	/// </summary>
 	public void Set(IFlowItem item) {
         if (!Global.gamePadEnabled) {
+            currentItem = null;
             indicator.transform.position = new Vector2(0, -1000);
             return;
         }
