@@ -1145,7 +1145,7 @@ public class GameGUI : MonoBehaviour, IReset
 
 	public static void SetDisableForTutorial(int i)
 	{
-		instance.elements[i].SetStateForTutorial(true);
+		instance.elements[i].SetStateForTutorial(false);
 	}
 
 	public static void TutorialEnableButton(int i, float alpha)
