@@ -63,13 +63,13 @@ public class GameGUIButton : AbstractButton, IClickable, IReset
 
 	protected virtual bool CanClick()
 	{
-		// && binds tighter than ||, so unlockForTutorial alone enables the button even when
-		// btnEnabled or input is off.
+		// unlockForTutorial only stands in for the in-game control check; btnEnabled, input and
+		// popup checks still apply.
 		return 	btnEnabled
 						&& PopupHelper.popupAnimationCount <= 0
 						&& Global.inputEnabled
-						&& GameController.inGameControlActive
-						|| unlockForTutorial;
+						&& (GameController.inGameControlActive
+						|| unlockForTutorial);
 	}
 
 	private IEnumerator ScaleButton()
