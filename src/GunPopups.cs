@@ -349,6 +349,13 @@ public class GunPopups : MonoBehaviour
         // when the timer ends. updateTimer is added to, not reset.
         GunLockTimer.onComplete = null;
         GunLockTimer.onComplete += CloseImportPopup;
+        // Registered after CreatePopup, which runs and clears the close handlers of a popup that
+        // it replaces.
+        PopupHelper.SetOnClose(() =>
+        {
+            GunLockTimer.updateTimer -= popupGenericController.UpdateTimer;
+            GunLockTimer.onComplete -= CloseImportPopup;
+        }, false);
     }
 
     /// <summary>
@@ -410,6 +417,13 @@ public class GunPopups : MonoBehaviour
         GunLockTimer.updateTimer += popupGenericController.UpdateTimer;
         GunLockTimer.onComplete = null;
         GunLockTimer.onComplete += CloseImportPopup;
+        // Registered after CreatePopup, which runs and clears the close handlers of a popup that
+        // it replaces.
+        PopupHelper.SetOnClose(() =>
+        {
+            GunLockTimer.updateTimer -= popupGenericController.UpdateTimer;
+            GunLockTimer.onComplete -= CloseImportPopup;
+        }, false);
     }
 
     /// <summary>
