@@ -39,7 +39,7 @@ public class GunSelecionCameraController : MonoBehaviour
     public GameObject fakePrefab;
     public Transform[] prefabHolders;
     GunSelectionController gunSelectionController;
-    int specialOfferGunId;
+    int specialOfferGunId = -1;
 
     public void Init(GunSelectionController controller)
     {
@@ -166,7 +166,10 @@ public class GunSelecionCameraController : MonoBehaviour
         {
             // The previous gun is hidden only after the camera arrives, so it stays visible during
             // the move.
-            prefabHolders[lastSelectedGun].gameObject.SetActive(false);
+            if (lastSelectedGun != currentSelectedGun)
+            {
+                prefabHolders[lastSelectedGun].gameObject.SetActive(false);
+            }
             lastSelectedGun = currentSelectedGun;
             Global.DecreaseAnimationCounter("Change gun");
         }), "isLocal", true));
