@@ -21,7 +21,7 @@ public class GunSelectionRotation : MonoBehaviour
     Vector3 initRotation;
     float startTime, elapsedTime;
 
-    void Start()
+    void Awake()
     {
         initRotation = RotationPivot.transform.eulerAngles;
     }
@@ -61,7 +61,8 @@ public class GunSelectionRotation : MonoBehaviour
     {
         RotationPivot.transform.eulerAngles = initRotation;
         val = 0;
-        // Requires enableRotation to have started the coroutine in OnEnable.
-        StopCoroutine(coroutine);
+        // Only stops the coroutine if enableRotation started it in OnEnable.
+        if (coroutine != null)
+            StopCoroutine(coroutine);
     }
 }
