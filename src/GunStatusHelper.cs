@@ -93,7 +93,7 @@ public class GunStatusHelper : MonoBehaviour {
     public void SetGunStatus(GunState _state, bool isAvailable)
     {
         gameObject.SetActive(true);
-        this.isAvailable = true;
+        this.isAvailable = isAvailable;
         gunState = _state;
     }
     
