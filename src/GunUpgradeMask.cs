@@ -37,8 +37,9 @@ public class GunUpgradeMask : MonoBehaviour
         // blocks input.
         if (animationActive)
         {
-            iTween.StopByName(gameObject, name);
+            iTween.StopByName(mask, name);
             Global.DecreaseAnimationCounter("MoveBar");
+            Global.animationCounter++;
         }
         else if (MainMenuController.instance.initialized)
         {
