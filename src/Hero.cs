@@ -61,6 +61,7 @@ public class Hero : MonoBehaviour
             }
 
             Destroy(gunGo);
+            gunGo = null;
         }
 
         int equippedGunID = PlayerData.equippedGunID;
@@ -72,11 +73,16 @@ public class Hero : MonoBehaviour
         var loadCoro = new CoroutineWithData(CoroutineManager.Instance, AssetBundleManager.GetAssetFromBundle(bundleName, "PostGameWeapon" + gunData.gunID, () => { }, () => { }));
         yield return loadCoro.coroutine;
 
-        // If loading fails gunGo stays null and the scaling and parenting below would throw.
+        // If loading fails gunGo stays null and the scaling and parenting below are skipped.
         if (loadCoro.result != null)
         {
             gunGo = Instantiate(loadCoro.result) as GameObject;
             spawneGunID = equippedGunID;
+        }
+
+        if (gunGo == null)
+        {
+            yield break;
         }
 
         for (int i=Constants.premiumGunsArray.Length-1;i>=0;--i)
@@ -106,7 +112,7 @@ public class Hero : MonoBehaviour
         var clip = this.playerModelAnimation.GetClip("slow_mo_action");
 
         playerModelAnimation["slow_mo_action"].normalizedTime = time;
-        playerModelAnimation.Play();
+        playerModelAnimation.Play("slow_mo_action");
         // Play, Sample, Stop applies the pose immediately without leaving the clip running.
         playerModelAnimation.Sample();
         playerModelAnimation.Stop();
