@@ -193,6 +193,8 @@ public class HeroAim : MonoBehaviour
             }
             else
             {
+                animations.Remove(fakeGunPreview.aimAnimation);
+                renderers.Remove(fakeGunPreview.weaponRenderer);
                 Destroy(gunGo);
             }
         }
@@ -212,6 +214,11 @@ public class HeroAim : MonoBehaviour
             gunGo = Instantiate(loadCoro.result, transform) as GameObject;
             spawneGunID = equippedGunID;
             gunGo.transform.ResetLocal();
+        }
+
+        if (gunGo == null)
+        {
+            yield break;
         }
 
 
