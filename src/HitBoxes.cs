@@ -100,7 +100,7 @@ public static class HitBoxes
         }
         // Shot counts and bonuses are recorded before damage is applied, so the killing shot still
         // counts as long as the enemy was alive when hit.
-        if (!enemyController.IsDead())
+        if (enemyController != null && !enemyController.IsDead())
         {
             switch (type)
             {
