@@ -97,6 +97,9 @@ public class InputRebindWindow : MonoBehaviour {
 	/// Restores exactly what Show saved; calling Close without a prior Show restores nulls.
 	/// </summary>
 	void Close () {
+		if (isDetectingAxis) {
+			CancelAxisDetect();
+		}
 		MainMenuController.instance.backButtonAction				= null;
 		MainMenuController.instance.backButtonAction				+= tempBackAction;
 		gameObject.SetActive( false );
@@ -213,10 +216,17 @@ public class InputRebindWindow : MonoBehaviour {
 		}
 		else if (isDetectingAxis) {
 
-			foreach (InputAxis key in Enum.GetValues(typeof(InputAxis))) {
-				// Only a fully deflected axis (absolute value exactly 1) counts, so slight stick
-				// drift or a half-pressed trigger does not bind.
-				if (Mathf.Abs(Moga_Input.GetAxis(key.ToString())) == 1) {
+			if (waitForAnyKey) {
+				// Resting values are captured once the user has released everything and pressed a key.
+				if (Moga_Input.anyKeyDown) {
+					GetAxisData();
+					waitForAnyKey = false;
+				}
+			}
+			else {
+				foreach (InputAxis key in GetAxisMove()) {
+					// Only an axis moved well away from its resting value counts, so slight stick
+					// drift or a trigger resting at -1 does not bind.
 					if (IsSameAxis(key)) {
 						CancelAxisDetect();
 					}
