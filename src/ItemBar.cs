@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Top bar with counts for three consumables. It animates count changes and then slides out.
@@ -12,6 +13,9 @@ public class ItemBar : MonoBehaviour
     public StringLabel stunGrenade;
     public StringLabel recharger;
     public AnimationCurve scaleCurve;
+
+    // Resting scale of each label, taken the first time it is pulsed.
+    private readonly Dictionary<Transform, Vector3> baseScales = new Dictionary<Transform, Vector3>();
 
     public static bool barVisible;
     public static System.Action stateChanged;
@@ -157,7 +161,12 @@ public class ItemBar : MonoBehaviour
     {
         float t = 0;
         Vector3 scale = Vector3.zero;
-        var baseScale = textMesh.transform.localScale;
+        Vector3 baseScale;
+        if (!baseScales.TryGetValue(textMesh.transform, out baseScale))
+        {
+            baseScale = textMesh.transform.localScale;
+            baseScales[textMesh.transform] = baseScale;
+        }
 
         var textMeshTransform = textMesh.transform;
 
