@@ -78,7 +78,7 @@ namespace LUTSystem
 
 			// QTE states can map to the static QTE manager while it is still null. In that case
 			// the copy is skipped.
-			if(currAmplify != null)
+			if(currAmplify != null && oldAmplify != null)
 			{
 				currAmplify.InitFrom (oldAmplify);
 			}
@@ -113,12 +113,14 @@ namespace LUTSystem
 
 		internal void Enable ()
 		{
-			GetCurrentAmplify().Enable(baseLUT);
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.Enable(baseLUT);
 		}
 
 		internal void Disable ()
 		{
-			GetCurrentAmplify().Disable();
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.Disable();
 		}
 
 		/// <summary>
@@ -126,32 +128,38 @@ namespace LUTSystem
 		/// </summary>
 		internal void EndBlendAnim (LutAnimTypes type, int amount)
 		{
-			GetCurrentAmplify().EndBlendAnim (GetSetup(type).lutTex, amount);
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.EndBlendAnim (GetSetup(type).lutTex, amount);
 		}
 
 		internal void SetBlendTime (LutAnimTypes type, float time)
 		{
-			GetCurrentAmplify().SetBlendAmount (GetSetup(type).blendCurve.Evaluate (time));
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.SetBlendAmount (GetSetup(type).blendCurve.Evaluate (time));
 		}
 
 		internal void SetBlendAmount (float amount)
 		{
-			GetCurrentAmplify().SetBlendAmount (amount);
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.SetBlendAmount (amount);
 		}
 
 		internal void EndBlendAnimCurrent (int amount)
 		{
-			GetCurrentAmplify().EndBlendAnim (GetCurrentLut(), amount);
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.EndBlendAnim (GetCurrentLut(), amount);
 		}
 
 		internal void SetBlendLutTexture ()
 		{
-			GetCurrentAmplify().SetBlendLutTexture (GetCurrentLut());
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.SetBlendLutTexture (GetCurrentLut());
 		}
 
 		internal void SetLutTexture ()
 		{
-			GetCurrentAmplify().SetLutTexture (GetCurrentLut());
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.SetLutTexture (GetCurrentLut());
 		}
 
 		/// <summary>
@@ -186,7 +194,8 @@ namespace LUTSystem
 
 		internal void PrepareLut (LutAnimTypes type)
 		{
-			GetCurrentAmplify().SetBlendLutSetup (GetSetup(type));
+			var amplify = GetCurrentAmplify();
+			if (amplify != null) amplify.SetBlendLutSetup (GetSetup(type));
 		}
 
 		public Texture GetCurrentLut ()
