@@ -111,12 +111,13 @@ namespace MIVEFEN.AssetBundles
         }
 
         /// <summary>
-        /// The go returned here can be null for a missing path, and GetComponent is then called on
-        /// it.
+        /// The go returned here can be null for a missing path, and null is then returned.
         /// </summary>
         public static T SpawnLocal<T>(string prefabPath, Transform anchor, Vector3 pos = default(Vector3)) where T : Component
         {
             var go = SpawnLocal(prefabPath, anchor, pos);
+            if (go == null)
+                return null;
             return go.GetComponent<T>();
         }
 
@@ -156,7 +157,7 @@ namespace MIVEFEN.AssetBundles
         }
 
         /// <summary>
-        /// The pos argument is not applied in either of these overloads.
+        /// The pos argument is applied as the world position in both of these overloads.
         /// </summary>
         public static GameObject Spawn(string prefabPath, Vector3 pos = default(Vector3))
         {
@@ -166,12 +167,14 @@ namespace MIVEFEN.AssetBundles
                 return null;
 
             var go = GameObject.Instantiate(prefab) as GameObject;
+            go.transform.position = pos;
             return go;
         }
 
         public static GameObject Spawn(UnityEngine.Object prefab, Vector3 pos = default(Vector3))
         {
             var go = GameObject.Instantiate(prefab) as GameObject;
+            go.transform.position = pos;
             return go;
         }
 
