@@ -224,7 +224,7 @@ namespace MIVEFEN.AssetBundles
             }
             else if (ConnectionState.IsInternetAvailable())
             {
-                yield return StartCoroutine(DownloadScenario());
+                yield return DownloadScenario();
             }
             else
             {
@@ -237,9 +237,9 @@ namespace MIVEFEN.AssetBundles
             if (!AreUserBundlesCached()) {
                 if (ConnectionState.IsInternetViaCarrier() == false || allowedDownloadViaCarrier)
                 {
-                    // Only uncached bundles count toward the size; the same unsigned wrap applies
-                    // when the buffer exceeds free space.
-                    if (AssetBundleManager.GetFreeSpaceBytes() - freeSpaceBuffer < GetBundlesSize(bundleToDownload))
+                    // Only uncached bundles count toward the size; the buffer is added to the
+                    // needed size.
+                    if (AssetBundleManager.GetFreeSpaceBytes() < freeSpaceBuffer + GetBundlesSize(bundleToDownload))
                     {
                         NotEnoughSpace();
                     }
@@ -250,7 +250,12 @@ namespace MIVEFEN.AssetBundles
                             onDownloadStarted(GetBundlesToDownloadCount()); // number of downloand bundle
                         }
 
-                        yield return StartCoroutine(DownloadBundles());
+                        yield return DownloadBundles();
+
+                        if (isDownloadingBundles)
+                        {
+                            yield break;
+                        }
 
                         if (AreUserBundlesCached())                         // if yes - finish
                         {
@@ -341,7 +346,7 @@ namespace MIVEFEN.AssetBundles
 
                 if (ConnectionState.IsInternetViaCarrier() == false || allowedDownloadViaCarrier)
                 {
-                    if (AssetBundleManager.GetFreeSpaceBytes() - freeSpaceBuffer < GetBundlesSize(bundleToDownload))
+                    if (AssetBundleManager.GetFreeSpaceBytes() < freeSpaceBuffer + GetBundlesSize(bundleToDownload))
                     {
                         NotEnoughSpace();
                         // Stops the whole loader chain so DownloadScenario does not go on to
@@ -359,7 +364,7 @@ namespace MIVEFEN.AssetBundles
                     yield break;
                 }
 
-                yield return StartCoroutine(DownloadBundleIfNotCached(bundleName));
+                yield return DownloadBundleIfNotCached(bundleName);
             }
 
             // Skipped on the early exits above, so isDownloadingBundles stays true after a stop.
