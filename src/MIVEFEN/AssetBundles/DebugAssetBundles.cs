@@ -36,7 +36,11 @@ namespace MIVEFEN.AssetBundles
                 yield return AssetBundleManager.LoadAssetBundle("manifest");
                 manifestBundle = AssetBundleManager.GetAssetBundle("manifest");
             }
-            // Throws when the manifest bundle still isn't loaded.
+            // A manifest that did not load gives no bundles to list.
+            if (!manifestBundle)
+            {
+                yield break;
+            }
             var abm = manifestBundle.LoadAsset<AssetBundleManifest>("assetbundlemanifest");
 
             foreach (var bundleName in abm.GetAllAssetBundles())
