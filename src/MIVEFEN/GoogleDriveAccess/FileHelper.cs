@@ -127,8 +127,8 @@ namespace MIVEFEN.GoogleDriveAccess {
         }
 
         /// <summary>
-        /// Copies to "&lt;name&gt;_backup&lt;ext&gt;", replacing an earlier backup. The new name
-        /// carries no directory, so it resolves against the process's current directory.
+        /// Copies to "&lt;name&gt;_backup&lt;ext&gt;", replacing an earlier backup. The new file
+        /// is placed in the same directory as the original.
         /// </summary>
         public static void BackupFile(string path)
         {
@@ -136,7 +136,7 @@ namespace MIVEFEN.GoogleDriveAccess {
             {
                 string ext = Path.GetExtension(path);
                 string name = Path.GetFileNameWithoutExtension(path);
-                string newName = name + "_backup" + ext;
+                string newName = Path.Combine(Path.GetDirectoryName(path), name + "_backup" + ext);
                 System.IO.File.Copy(path, newName, true);
             }
         }
