@@ -124,6 +124,7 @@ namespace MIVEFEN.GoogleDriveAccess {
             lastId++;
 
             T reqComp = game.AddComponent<T>();
+            activeRequests.Add(reqComp);
             reqComp.Get(url,
 								r => OnRequestCompleted(reqComp, OnComplete, r),
 								r => OnRequestFailed(reqComp, OnFailure, r),
