@@ -210,7 +210,7 @@ namespace MIVEFEN.GoogleDriveAccess {
 						string key = headers[j];
 						if (!string.IsNullOrEmpty(key))
 						{
-							if (row.ContainsKey(key))
+							if (row.ContainsKey(key.Trim()))
 							{
 								continue;
 							}
