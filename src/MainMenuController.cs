@@ -332,7 +332,7 @@ public class MainMenuController : MonoBehaviour
 
                 // Lowers the gun back bar two units so it can slide up into place; GunAnimationIn
                 // does the same.
-                backBarGunHolder.transform.localPosition -= new Vector3(0, 2, 0);
+                backBarGunHolder.transform.localPosition = centerPosition - new Vector3(0, 2, 0);
                 backBarGunHolder.SetActive(true);
 
                 CoroutineManager.LaunchCoroutine(animationManager.shopSelection.PlayAnimationDelayed("SlideOutTop"));
@@ -1239,7 +1239,7 @@ public class MainMenuController : MonoBehaviour
 
         backBarMain.SetActive(false);
 
-        backBarGunHolder.transform.localPosition -= new Vector3(0, 2, 0);
+        backBarGunHolder.transform.localPosition = centerPosition - new Vector3(0, 2, 0);
         backBarGunHolder.SetActive(true);
 
 
