@@ -686,7 +686,7 @@ public abstract class NavPointEnemyController : MonoBehaviour, ITime {
 			{
 				if (point.nextPoints.Length > 0)
 				{
-					availablePoints = GetPointList(point, true, bannedPoint).ToArray();
+					availablePoints = GetPointList(point, false, bannedPoint).ToArray();
 				}
 				else if (((NavPoint)point).attackPoints.Length > 0)
 				{
