@@ -254,10 +254,9 @@ public static class Options {
 
         public bool IsKeyBound(KeyCode keyCode) {
 
-            // Pause is not in this list, so a key bound only to Pause counts as free and can end
-            // up on two actions.
+            // Every action, Pause included, is checked, so a key on any action counts as bound.
             return IsKeyBound(GameInputKey.Back, keyCode) || IsKeyBound(GameInputKey.Accept, keyCode) || IsKeyBound(GameInputKey.Shoot, keyCode) || IsKeyBound(GameInputKey.Zoom, keyCode)
-                || IsKeyBound(GameInputKey.LifeDetection, keyCode) || IsKeyBound(GameInputKey.ItemCrystal, keyCode) || IsKeyBound(GameInputKey.ItemGrenade, keyCode) || IsKeyBound(GameInputKey.ItemRecharger, keyCode);
+                || IsKeyBound(GameInputKey.LifeDetection, keyCode) || IsKeyBound(GameInputKey.Pause, keyCode) || IsKeyBound(GameInputKey.ItemCrystal, keyCode) || IsKeyBound(GameInputKey.ItemGrenade, keyCode) || IsKeyBound(GameInputKey.ItemRecharger, keyCode);
         }
 
         public bool IsAxisBound(GameInputAxis gameAxis, InputAxis inputAxis) {
