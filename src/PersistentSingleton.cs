@@ -47,7 +47,7 @@ public class PersistentSingleton<T> : MonoBehaviour where T : MonoBehaviour
     public void Set(T instance)
     {
         // The first instance registered wins; any later one destroys its own GameObject.
-        if (_instance == null)
+        if (_instance == null || _instance == instance)
         {
             _instance = instance;
             _instance.transform.parent = PersistentAnchor.Get();
@@ -60,7 +60,10 @@ public class PersistentSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
     void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
     
     public void OnApplicationQuit()
