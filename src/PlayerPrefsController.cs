@@ -53,6 +53,10 @@ public class PlayerPrefsController : PersistentSingleton<PlayerPrefsController>
     /// </summary>
     bool deleteDrivePrefs;
     /// <summary>
+    /// Set when the player picks the cloud save; local copies are removed once its data arrives.
+    /// </summary>
+    bool clearLocalOnLoad;
+    /// <summary>
     /// Tells LoadSnapshotSucceeded which snapshot a result belongs to: progress for the short one,
     /// data for the full one.
     /// </summary>
@@ -328,6 +332,12 @@ public class PlayerPrefsController : PersistentSingleton<PlayerPrefsController>
         else
         {
             tmpJson = System.Text.Encoding.UTF8.GetString(json.snapshotData);
+            if (clearLocalOnLoad && tmpJson != string.Empty)
+            {
+                PlayerPrefs.DeleteKey(shortPrefsName);
+                PlayerPrefs.DeleteKey(fullPrefsName);
+            }
+            clearLocalOnLoad = false;
             if (tmpJson == string.Empty)
             {
                 LoadPrefsLocal();
@@ -409,10 +419,9 @@ public class PlayerPrefsController : PersistentSingleton<PlayerPrefsController>
 
     void UseDrivePrefs()
     {
-        // Local copies are removed first; if the cloud load then fails, LoadSnapshotFailed reads
-        // empty local data and a fresh container is built.
-        PlayerPrefs.DeleteKey(shortPrefsName);
-        PlayerPrefs.DeleteKey(fullPrefsName);
+        // Local copies are removed once the cloud data arrives; if the cloud load fails,
+        // LoadSnapshotFailed reads the local save.
+        clearLocalOnLoad = true;
         loadDataType = LoadDataType.data;
         PlayGameServices.loadSnapshot(fullPrefsName);
         PopupHelper.ClosePopup();
@@ -425,6 +434,7 @@ public class PlayerPrefsController : PersistentSingleton<PlayerPrefsController>
     public void LoadSnapshotFailed(string error)
     {
         // Any cloud load failure falls back to the local save.
+        clearLocalOnLoad = false;
         LoadPrefsLocal();
     }
 
