@@ -27,6 +27,7 @@ public class PlaytimeTimer : MonoBehaviour
     public Action tickAction;
     private static StringBuilder builder = new StringBuilder(10);
     public List<TimeStamp> timeStamps = new List<TimeStamp>();
+    private float resetTimeTotal;
 
     /// <summary>
     /// Instantiating the prefab runs Awake on its PlaytimeTimer before GetComponent returns, so the
@@ -114,10 +115,10 @@ public class PlaytimeTimer : MonoBehaviour
             yield return new WaitForSeconds(5f);
             if (updatePlayTimeAction != null)
             {
-                updatePlayTimeAction(FormatTimeWithLetter(lastTime + this.time));
+                updatePlayTimeAction(FormatTimeWithLetter(lastTime + resetTimeTotal + this.time));
             }
             tickAction();
-            PlayerPrefs.SetFloat("TimeSpentInGamePrefs", lastTime + this.time);
+            PlayerPrefs.SetFloat("TimeSpentInGamePrefs", lastTime + resetTimeTotal + this.time);
         }
     }
 
@@ -134,6 +135,7 @@ public class PlaytimeTimer : MonoBehaviour
     public void ResetTime()
     {
         enabled = false;
+        resetTimeTotal += time;
         time = 0f;
     }
 
