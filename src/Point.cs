@@ -407,14 +407,14 @@ public class Point : MonoBehaviour
     {
         if (IsRemovable())
         {
-            for (int i = 0; i < previousPoints.Length; i++)
+            for (int i = previousPoints.Length - 1; i >= 0; i--)
             {
-                NavPointHelper.RemoveElelmentFromArray(ref previousPoints[i].nextPoints, this);
+                previousPoints[i].RemoveConnection(this);
             }
 
-            for (int i = 0; i < nextPoints.Length; i++)
+            for (int i = nextPoints.Length - 1; i >= 0; i--)
             {
-                NavPointHelper.RemoveElelmentFromArray(ref nextPoints[i].previousPoints, this);
+                RemoveConnection(nextPoints[i]);
             }
 
             // The casts depend on Type matching the subclass, NavPoint for Move and AttackPoint
@@ -445,7 +445,7 @@ public class Point : MonoBehaviour
         }
 
         index = Array.IndexOf(nextPoints, connectedPoint);
-        for (int i = 0; i < turnDataArray.Length; i++)
+        for (int i = turnDataArray.Length - 1; i >= 0; i--)
         {
             // Matches by reference, so this removes that exact TurnData object from the row.
             NavPointHelper.RemoveElelmentFromArray(ref turnDataArray[i].data, turnDataArray[i].data[index]);
@@ -469,11 +469,15 @@ public class Point : MonoBehaviour
             Point connectedPoint = nextPoints[index];
             if (connectedPoint.IsRemovable())
             {
-                NavPointHelper.RemoveElelmentFromArray(ref connectedPoint.previousPoints, this);
-                NavPointHelper.RemoveElelmentFromArray(ref nextPoints, connectedPoint);
+                RemoveConnection(connectedPoint);
 
                 if (connectedPoint.previousPoints.Length == 0)
                 {
+                    for (int i = connectedPoint.nextPoints.Length - 1; i >= 0; i--)
+                    {
+                        connectedPoint.RemoveConnection(connectedPoint.nextPoints[i]);
+                    }
+
                     if (connectedPoint.Type == PointType.Move)
                     {
                         navPointRoute.RemoveNavPoint((NavPoint)connectedPoint);
