@@ -32,7 +32,7 @@ public class PopupController : BasicPopupController
         {
             // popupsTexts must not be longer than labels; a null entry hides its label. A null
             // array leaves all labels as they were.
-            for (int i = 0; i < popupsTexts.Length; i++)
+            for (int i = 0; i < labels.Count; i++)
             {
                 labels[i].gameObject.SetActive(true);
                 if (i < popupsTexts.Length)
