@@ -41,7 +41,6 @@ public struct PopupData {
 					// it; other third parts change nothing.
 					if(t[2] == "Add") {
 						buttons[int.Parse(t[1])].buttonPosition += (Vector3)overrideParameters[key];
-						buttons[int.Parse(t[1])].buttonPosition += (Vector3)overrideParameters[key];
 					}
 					else if (t[2] == "Set") {
 						buttons[int.Parse(t[1])].buttonPosition = (Vector3)overrideParameters[key];
