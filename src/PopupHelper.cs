@@ -1131,7 +1131,6 @@ public class PopupHelper : PersistentSingleton<PopupHelper>
         //before popup show
         SwrveEventsController.SendEvent("navigation.options");
 
-        popupAnimationCount++;
         PopupController popupController;
         if (!Instance.popups.ContainsKey("OptionsPopupGamepad"))
         {
