@@ -975,10 +975,12 @@ public class PostGameController : MonoBehaviour, ILangUpdatable
             SoundManager.Instance.TopBarChangeSoundEnded();
         }
 
-        // The time bonus is folded into objectivePre even when it is inactive, so the accuracy row
-        // starts from the base plus time bonus; this matches the precomputed objectiveGoldAfter
-        // only when the time bonus was gained.
-        objectivePre += Mathf.RoundToInt(objectiveGoldAmount * postGameBonuses.timeBonus.bonusVal);
+        // The time bonus is folded into objectivePre only when it is active, so the accuracy row
+        // starts from the base plus any gained time bonus, matching the precomputed objectiveGoldAfter.
+        if (Bonuses.instance.timeBonusActive)
+        {
+            objectivePre += Mathf.RoundToInt(objectiveGoldAmount * postGameBonuses.timeBonus.bonusVal);
+        }
         totalGoldPre = totalGold;
         // The top bar base becomes current gold plus everything counted so far, because
         // PlayerData.gold is not changed until PostAnim.
