@@ -120,7 +120,11 @@ public class PostGameHero : MonoBehaviour
 		{
 			gunGo = UnityEngine.Object.Instantiate((UnityEngine.Object)coroutineWithData.result) as GameObject;
 		}
-		// If the asset load returned null, gunGo is still null here and this line throws.
+		// If the asset load returned null, gunGo is still null here and no gun is attached.
+		if (gunGo == null)
+		{
+			yield break;
+		}
 		gunGo.transform.parent = hero.GetGunTransform(gunData.gunID);
 		gunGo.transform.ResetAll();
 	}
