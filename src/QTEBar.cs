@@ -161,7 +161,7 @@ public class QTEBar : MonoBehaviour
 
     internal bool GetResultSingle()
     {
-        return smoothValue >= passSectionStartPos;
+        return smoothValue >= passSectionStartPos && smoothValue <= passSectionEndPos;
     }
 
     internal bool GetResultMulti()
