@@ -196,7 +196,8 @@ public class SRCMesh : DRCM
                 oM.r = oM.a / oM.b;
                 oM.I = oM.ray.P0 + oM.ray.P1 * oM.r;
 
-                Barycentric(oM.pt0, oM.pt1, oM.pt2, oM.I, out oM.hitInfo.barycentricCoordinate);
+                Vector3 barycentric;
+                Barycentric(oM.pt0, oM.pt1, oM.pt2, oM.I, out barycentric);
 
                 oM.I = oM.objectMatrix.MultiplyPoint3x4(oM.I);
 
@@ -210,6 +211,7 @@ public class SRCMesh : DRCM
                     // the surface under non-uniform scale. MultiplyPoint3x4 also adds the matrix's
                     // translation column to it, and the result is then renormalized.
                     oM.n = oM.objectMatrix.transpose.inverse.MultiplyPoint3x4(oM.n).normalized;
+                    oM.hitInfo.barycentricCoordinate = barycentric;
                     oM.hitInfo.textureCoordinates = bHasUVs ? uvs[triangles[index]] * oM.hitInfo.barycentricCoordinate.x + uvs[triangles[index + 1]] * oM.hitInfo.barycentricCoordinate.y + uvs[triangles[index + 2]] * oM.hitInfo.barycentricCoordinate.z : Vector2.zero;
                     oM.hitInfo.hitObject = rootTransform.gameObject;
                     oM.hitInfo.hitObjectRenderer = renderComponent as MeshRenderer;
@@ -361,8 +363,8 @@ public class SRCMesh : DRCM
         if (excludeFromSystem || !IsActiveAndEnabled)
             return;
 
-        // tempObj is replaced immediately by a fresh ObjectMemory and is not assigned back to oM
-        // or objectMem. The transformed ray built below stays local to this method.
+        // tempObj is replaced immediately by a fresh ObjectMemory. Once the transformed ray is
+        // built below, it is stored in oM for RayCastRCMT.
         var tempObj = objectMem;
 
         tempObj = new ObjectMemory();
@@ -388,6 +390,7 @@ public class SRCMesh : DRCM
         tempObj.unityRay.origin = tempObj.ray.P0;
         tempObj.unityRay.direction = tempObj.ray.P1;
 
+        oM = tempObj;
         ToProcess = true;
     }
 
@@ -458,7 +461,8 @@ public class SRCMesh : DRCM
                 oM.r = oM.a / oM.b;
                 oM.I = oM.ray.P0 + oM.ray.P1 * oM.r;
 
-                Barycentric(oM.pt0, oM.pt1, oM.pt2, oM.I, out oM.hitInfo.barycentricCoordinate);
+                Vector3 barycentric;
+                Barycentric(oM.pt0, oM.pt1, oM.pt2, oM.I, out barycentric);
 
                 oM.I = oM.objectMatrix.MultiplyPoint3x4(oM.I);
 
@@ -466,6 +470,7 @@ public class SRCMesh : DRCM
                 if (oM.a < 0 && oM.hitDistance < oM.hitInfo.hitDistance)
                 {
                     oM.n = oM.objectMatrix.transpose.inverse.MultiplyPoint3x4(oM.n).normalized;
+                    oM.hitInfo.barycentricCoordinate = barycentric;
                     oM.hitInfo.textureCoordinates = bHasUVs ? uvs[triangles[index]] * oM.hitInfo.barycentricCoordinate.x + uvs[triangles[index + 1]] * oM.hitInfo.barycentricCoordinate.y + uvs[triangles[index + 2]] * oM.hitInfo.barycentricCoordinate.z : Vector2.zero;
                     oM.hitInfo.hitPoint = oM.I;
                     oM.hitInfo.hitNormal = oM.n;
@@ -601,6 +606,7 @@ public class SRCMesh : DRCM
     {
         ToProcess = false;
         oM = new ObjectMemory();
+        oM.hitInfo.hitDistance = float.MaxValue;
 
         if (excludeFromSystem || !IsActiveAndEnabled)
             return;
@@ -685,14 +691,14 @@ public class SRCMesh : DRCM
                     normPoint = objectMatrix.inverse.MultiplyPoint3x4(normPoint);
                     n = objectMatrix.inverse.MultiplyVector(n).normalized;
 
-                    // This compares distSigned, the plane offset, against the stored hitDistance.
-                    // oM was reset in PreProcessSCMT, so the starting value is whatever a fresh
-                    // ObjectMemory holds.
-                    if (distSigned < oM.hitInfo.hitDistance)
+                    // This compares the travel distance to contact against the stored hitDistance.
+                    // oM was reset in PreProcessSCMT, which starts hitDistance at float.MaxValue.
+                    var itDist = t * Vector3.Distance(oldPosition, curPosition);
+                    if (itDist < oM.hitInfo.hitDistance)
                     {
                         oM.hitInfo.hitPoint = normPoint;
                         oM.hitInfo.hitNormal = n;
-                        oM.hitInfo.hitDistance = distSigned;
+                        oM.hitInfo.hitDistance = itDist;
                         oM.hitInfo.barycentricCoordinate = Vector3.zero;
                         oM.hitInfo.textureCoordinates = Vector2.zero;
                         oM.hitInfo.triangleIndex = index / 3;
@@ -825,9 +831,8 @@ public class SRCMesh : DRCM
         var tri = new List<int>();
         var uv = new List<Vector2>();
 
-        // Normals are read from the MeshFilter's shared mesh rather than from the mesh used for
-        // vertices. With an LOD mesh the two index sets need not line up.
-        var normal = renderComponent.GetComponent<MeshFilter>().sharedMesh.normals;
+        // Normals are read from the same mesh used for vertices, so the index sets line up.
+        var normal = useLODMesh ? LODMesh.normals : renderComponent.GetComponent<MeshFilter>().sharedMesh.normals;
 
         for (int t = 0; t < temp.Count; t++)
         {
