@@ -185,10 +185,10 @@ public static class ShopController
 		// The first culture found is cached for all later calls, even for items in another
 		// currency.
 		if (culture != null)
-			return ((int)price).ToString("C", culture);
+			return price.ToString("C", culture);
 
 		if (TryGetCultureInfo(currencySymbol, out culture))
-			return ((int)price).ToString("C", culture);
+			return price.ToString("C", culture);
 
 		return currencySymbol + price.ToString("0.00");
 	}
@@ -601,6 +601,8 @@ public static class ShopController
 						}
 					}
 				}
+				if (bestPrice == -1)
+					return null;
 				return GameDataHolder.GetDiamondItem(bestPrice);
 
 			case 3:
@@ -613,6 +615,8 @@ public static class ShopController
 						bestPrice = i;
 					}
 				}
+				if (bestPrice == -1)
+					return null;
 				return GameDataHolder.shopGoldItems[bestPrice];
 			default: return null;
 		}
