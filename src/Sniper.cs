@@ -193,7 +193,10 @@ public class Sniper : MonoBehaviour {
             // This is a static flag, so toggling it changes the mode for every caller of DRCS, not
             // just this weapon.
             DRCS.UseMT = !DRCS.UseMT;
-            this.uiManager.PrintMT();
+            if (this.uiManager)
+            {
+                this.uiManager.PrintMT();
+            }
         }
 
         // Quits the game
