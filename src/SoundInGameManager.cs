@@ -117,7 +117,6 @@ public class SoundInGameManager : MonoBehaviour
             {
                 t += Time.deltaTime / speed;
             }
-            yield return new WaitForSeconds(t);
             yield return null;
         }
     }
@@ -146,6 +145,7 @@ public class SoundInGameManager : MonoBehaviour
                 break;
             default: thisMapClip = null; break;
         }
+        CancelInvoke("PlaySound");
         if (thisMapClip != null)
         {
             // Schedules the first random ambient clip. The int Range excludes maxTimeRandom.
