@@ -151,6 +151,7 @@ public class SoundMixerGroup : MonoBehaviour
     void ResetMixer()
     {
 		end = false;
+		StopCoroutine("MutePostGame");
 		// Reset brings levels back to their maxima with the same curve used when the scope is
 		// lowered.
 		StartCoroutine("ScopeOffIE");
