@@ -31,6 +31,7 @@ public class SoundPlayer : MonoBehaviour,ITime
     {
         if (lastStatus)
         {
+            lastStatus = false;
             source.Play();
         }
     }
@@ -42,7 +43,8 @@ public class SoundPlayer : MonoBehaviour,ITime
     {
         if (lastStatus)
         {
-            source.Play();
+            lastStatus = false;
+            source.UnPause();
         }
     }
     void OnEnable()
