@@ -84,7 +84,7 @@ public class SpawnerTest : MonoBehaviour {
                 y += (float)(Input.GetAxis("Mouse Y") * ySpeed * 0.02f);
             }
 		
-            y = ClampAngle(y, yMinLimit, yMaxLimit);
+            y = Mathf.Clamp(y, yMinLimit, yMaxLimit);
             Quaternion rotation = Quaternion.Euler(y, x, 0);
             Vector3 position = rotation * new Vector3(0.0f, 0.0f, -distance) + camTarget.position;
 		
