@@ -28,8 +28,8 @@ public struct SpecialOfferPopupData
     }
 
     /// <summary>
-    /// Each array is sized by counting only the active elements first, and is then filled at the
-    /// original index i.
+    /// Each array is sized by counting only the active elements first, and is then filled in
+    /// order with the active elements.
     /// </summary>
     public static SpecialOfferPopupData CreateDataFromObject(PopupSpecialOfferController controller)
     {
@@ -43,14 +43,14 @@ public struct SpecialOfferPopupData
             }
         }
         popupData.texts = new TextData[count];
+        count = 0;
         for (int i = 0; i < controller.texts.Count; i++)
         {
             if (controller.texts[i].gameObject.activeInHierarchy)
             {
-                // When an inactive element comes before an active one, index i can be at or past
-                // the array size. In that case the array does not line up with the controller's
-                // list.
-                popupData.texts[i] = new TextData(controller.texts[i]);
+                // Active elements are packed in order, so when an inactive element comes before
+                // an active one, the array does not line up with the controller's list.
+                popupData.texts[count++] = new TextData(controller.texts[i]);
             }
         }
         count = 0;
@@ -62,11 +62,12 @@ public struct SpecialOfferPopupData
             }
         }
         popupData.icons = new SpriteData[count];
+        count = 0;
         for (int i = 0; i < controller.icons.Count; i++)
         {
             if (controller.icons[i].gameObject.activeInHierarchy)
             {
-                popupData.icons[i] = new SpriteData(controller.icons[i].sprite, controller.icons[i].transform.localPosition, controller.icons[i].transform.localScale);
+                popupData.icons[count++] = new SpriteData(controller.icons[i].sprite, controller.icons[i].transform.localPosition, controller.icons[i].transform.localScale);
             }
         }
         count = 0;
@@ -78,6 +79,7 @@ public struct SpecialOfferPopupData
             }
         }
         popupData.buttons = new ButtonData[count];
+        count = 0;
         for (int i = 0; i < controller.buttons.Length; i++)
         {
             if (controller.buttons[i].gameObject.activeInHierarchy)
@@ -101,7 +103,7 @@ public struct SpecialOfferPopupData
                     bgSign.isEnabled = false;
                 }
 
-                popupData.buttons[i] = new ButtonData(bg, text, bgSign, null, controller.buttons[i].button.transform.localPosition, btn.type,btn.script.animType);
+                popupData.buttons[count++] = new ButtonData(bg, text, bgSign, null, controller.buttons[i].button.transform.localPosition, btn.type,btn.script.animType);
             }
         }
         count = 0;
@@ -114,10 +116,11 @@ public struct SpecialOfferPopupData
 
         }
         popupData.meshes = new MeshData[count];
+        count = 0;
         for (int i = 0; i < controller.meshes.Count; i++)
         {
             if (controller.meshes[i].enabled)
-                popupData.meshes[i] = new MeshData(controller.meshes[i]);
+                popupData.meshes[count++] = new MeshData(controller.meshes[i]);
         }
         return popupData;
     }
