@@ -158,9 +158,9 @@ public class StringIconLabel : FontLabel
                     }
                     display.text = str;
 
-                    // When no tag is replaced, the last material slot is removed even if it was
-                    // never added.
-                    if (!hasReplaced)
+                    // When no tag is replaced, the last material slot is removed only if an icon
+                    // material slot is assigned.
+                    if (!hasReplaced && this.matIndex != -1)
                     {
                         // no replacement was done so matIndex was inserted unneccesarily
                         RemoveIconMaterial(ref this.meshRenderer);
@@ -214,7 +214,7 @@ public class StringIconLabel : FontLabel
             }
         );
 
-        if (!foundIcon)
+        if (!foundIcon && this.matIndex != -1)
         {
             RemoveIconMaterial(ref this.meshRenderer);
         }
@@ -238,7 +238,7 @@ public class StringIconLabel : FontLabel
             }
         );
 
-        if (!foundIcon)
+        if (!foundIcon && this.matIndex != -1)
         {
             RemoveIconMaterial(ref this.meshRenderer);
         }
