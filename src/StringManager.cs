@@ -351,9 +351,9 @@ public static class StringManager
 
             if (data.ContainsKey("size_mod") && !string.IsNullOrEmpty(data["size_mod"]))
             {
-                // float.Parse uses the current culture, so a decimal separator the culture does
-                // not expect throws and ends the load.
-                result.sizeMod = float.Parse(data["size_mod"]);
+                // float.Parse uses the invariant culture, so the data's dot decimal separator
+                // reads the same whatever the device culture is.
+                result.sizeMod = float.Parse(data["size_mod"], System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {
