@@ -89,7 +89,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     {
         // This truncates to a whole percent. For example, 2 successes in 3 contracts gives 66, not
         // 67.
-        get { return (int)((float)mainContractsPreySuccess / (float)mainContractsPreyTotal * 100); }
+        get { return mainContractsPreyTotal == 0 ? 0 : (int)((float)mainContractsPreySuccess / (float)mainContractsPreyTotal * 100); }
     }
     public static int mainContractsPredatorTotal
     {
@@ -106,7 +106,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     /// </summary>
     public static float mainContractsPredatorRate
     {
-        get { return (int)((float)mainContractsPredatorSuccess / (float)mainContractsPredatorTotal * 100); }
+        get { return mainContractsPredatorTotal == 0 ? 0 : (int)((float)mainContractsPredatorSuccess / (float)mainContractsPredatorTotal * 100); }
     }
     public static int mainContractsTotalSuccess
     {
@@ -120,7 +120,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static float mainContractsTotalRate
     {
-        get { return (int)((float)mainContractsTotalSuccess / (float)mainContractsTotal * 100); }
+        get { return mainContractsTotal == 0 ? 0 : (int)((float)mainContractsTotalSuccess / (float)mainContractsTotal * 100); }
     }
     public static int highestMainContractCompleted
     {
@@ -149,7 +149,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static float dailyHuntingTotalRate
     {
-        get { return (int)((float)dailyHuntingTotalSuccess / (float)dailyHuntingTotal * 100); }
+        get { return dailyHuntingTotal == 0 ? 0 : (int)((float)dailyHuntingTotalSuccess / (float)dailyHuntingTotal * 100); }
     }
     public static int freelancePreyTotalSuccess
     {
@@ -163,7 +163,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static float freelancePreyTotalRate
     {
-        get { return (int)((float)freelancePreyTotalSuccess / (float)freelancePreyTotal * 100); }
+        get { return freelancePreyTotal == 0 ? 0 : (int)((float)freelancePreyTotalSuccess / (float)freelancePreyTotal * 100); }
     }
     public static int freelancePredatorTotalSuccess
     {
@@ -177,16 +177,16 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static float freelancePredatorTotalRate
     {
-        get { return (int)((float)freelancePredatorTotalSuccess / (float)freelancePredatorTotal * 100); }
+        get { return freelancePredatorTotal == 0 ? 0 : (int)((float)freelancePredatorTotalSuccess / (float)freelancePredatorTotal * 100); }
     }
     public static float bonusTimeBonusRate
     {
         // The share of mission plays that earned a time bonus, truncated to a whole percent.
-        get { return (int)((float)PlayerData.timeBonusesGained / (float)totalMissionPlays * 100); }
+        get { return totalMissionPlays == 0 ? 0 : (int)((float)PlayerData.timeBonusesGained / (float)totalMissionPlays * 100); }
     }
     public static float accuracyBonusRate
     {
-        get { return (int)((float)PlayerData.accuracyBonusesGained / (float)totalMissionPlays * 100); }
+        get { return totalMissionPlays == 0 ? 0 : (int)((float)PlayerData.accuracyBonusesGained / (float)totalMissionPlays * 100); }
     }
     public static int highestDmgGunID
     {
@@ -230,7 +230,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static float QTESuccessRate
     {
-        get { return (int)((float)qteSuccessRate / (float)totalQTELaunched * 100); }
+        get { return totalQTELaunched == 0 ? 0 : (int)((float)qteSuccessRate / (float)totalQTELaunched * 100); }
     }
     public static int totalOwnedBoosts
     {
@@ -278,6 +278,8 @@ public class SwrveUserAttributesManager : MonoBehaviour
     {
         get
         {
+            if (totalMissionPlays == 0)
+                return 0;
             // Wins over all mission plays. For example, 3 wins in 8 plays gives 37.
             return (int)((float)totalWins / (float)totalMissionPlays * 100);
         }
@@ -311,23 +313,23 @@ public class SwrveUserAttributesManager : MonoBehaviour
     {
         // The five fail-reason rates below share totalLose as their denominator. Each one is the
         // truncated percent of losses with that cause.
-        get { return (int)((float)failsByPredatorKill / (float)totalLose * 100); }
+        get { return totalLose == 0 ? 0 : (int)((float)failsByPredatorKill / (float)totalLose * 100); }
     }
     public static int preyEscapedFailRate
     {
-        get { return (int)((float)failsPreysEscape / (float)totalLose * 100); }
+        get { return totalLose == 0 ? 0 : (int)((float)failsPreysEscape / (float)totalLose * 100); }
     }
     public static int wrongShootFailRate
     {
-        get { return (int)((float)failsWrongKill / (float)totalLose * 100); }
+        get { return totalLose == 0 ? 0 : (int)((float)failsWrongKill / (float)totalLose * 100); }
     }
     public static int failsUserCancelRate
     {
-        get { return (int)((float)failsUserCancel / (float)totalLose * 100); }
+        get { return totalLose == 0 ? 0 : (int)((float)failsUserCancel / (float)totalLose * 100); }
     }
     public static int timeEndedFailRate
     {
-        get { return (int)((float)failsTimeEnded / (float)totalLose * 100); }
+        get { return totalLose == 0 ? 0 : (int)((float)failsTimeEnded / (float)totalLose * 100); }
     }
     public static int bountiesClaimRate
     {
@@ -353,7 +355,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     {
         // Despite its name, this is a percentage: user-triggered reloads over all reloads. For
         // example, 1 in 3 gives 33.
-        get { return (int)((float)userTrigeredReloads / (float)totalReloads * 100); }
+        get { return totalReloads == 0 ? 0 : (int)((float)userTrigeredReloads / (float)totalReloads * 100); }
     }
     public static string canAffordNextGun
     {
@@ -375,7 +377,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static int dailyMissionClaimRate
     {
-        get { return (int)((float)totalDailyMissionClaimed / (float)totalDailyMissionCompleted * 100); }
+        get { return totalDailyMissionCompleted == 0 ? 0 : (int)((float)totalDailyMissionClaimed / (float)totalDailyMissionCompleted * 100); }
     }
     public static int qteFirstSectionSuccessClicks
     {
@@ -389,7 +391,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static int qteFirstSectionRate
     {
-        get { return (int)((float)qteFirstSectionSuccessClicks / (float)qteFirstSectionTotalClicks * 100); }
+        get { return qteFirstSectionTotalClicks == 0 ? 0 : (int)((float)qteFirstSectionSuccessClicks / (float)qteFirstSectionTotalClicks * 100); }
     }
     public static int qteSecondSectionSuccessClicks
     {
@@ -403,7 +405,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static int qteSecondSectionRate
     {
-        get { return (int)((float)qteSecondSectionSuccessClicks / (float)qteSecondSectionTotalClicks * 100); }
+        get { return qteSecondSectionTotalClicks == 0 ? 0 : (int)((float)qteSecondSectionSuccessClicks / (float)qteSecondSectionTotalClicks * 100); }
     }
     public static int qteThirdSectionSuccessClicks
     {
@@ -417,7 +419,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     }
     public static int qteThirdSectionRate
     {
-        get { return (int)((float)qteThirdSectionSuccessClicks / (float)qteThirdSectionTotalClicks * 100); }
+        get { return qteThirdSectionTotalClicks == 0 ? 0 : (int)((float)qteThirdSectionSuccessClicks / (float)qteThirdSectionTotalClicks * 100); }
     }
     public static string playerTimeInGame
     {
