@@ -147,6 +147,7 @@ public class TimeManager : PersistentSingleton<TimeManager>, IReset
         for(int i = 0; i < timelines.Length; i++) {
             timelines[i].StartTime();
         }
+        globalTimeActive = true;
     }
 	
 	public void OnEnable()
