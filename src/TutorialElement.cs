@@ -19,6 +19,7 @@ public class TutorialElement : MonoBehaviour
     private Global.MenuPages assignedPage = Global.MenuPages.None;
     [NonSerialized] public bool active = true;
     bool animating;
+    bool counterRaised;
     System.Action onHide;
     bool hiding;
     public ArrowAnimator arrow;
@@ -44,6 +45,7 @@ public class TutorialElement : MonoBehaviour
         if (Global.ActivePage != Global.MenuPages.Ingame)
         {
             Global.DecreaseAnimationCounter("Tut Element AnimationEnded");
+            counterRaised = false;
             animating = false;
             if (hiding && onHide != null)
             {
@@ -94,10 +96,9 @@ public class TutorialElement : MonoBehaviour
         else
         {
             ResetElement();
-            // StopCoroutine with a fresh Show() call targets a new enumerator, not one already
-            // running; the animating flag inside Show is what keeps overlapping runs from
-            // replaying the clip.
-            StopCoroutine(Show());
+            // Any pending Show or Hide is stopped so it cannot play its clip over the reshown
+            // element.
+            StopAllCoroutines();
             StartCoroutine(Show(0.25f));
         }
         
@@ -109,7 +110,9 @@ public class TutorialElement : MonoBehaviour
         // keep it balanced.
         if (animating)
         {
-            Global.DecreaseAnimationCounter("Reset Element Holder");
+            if (counterRaised)
+                Global.DecreaseAnimationCounter("Reset Element Holder");
+            counterRaised = false;
             animating = false;
             hiding = false;
             _animation.Stop();
@@ -134,8 +137,7 @@ public class TutorialElement : MonoBehaviour
 
         arrowSetup = _arrowSetup;
         ResetElement();
-        StopCoroutine(Show());
-        StopCoroutine(Hide());
+        StopAllCoroutines();
         transform.localPosition = position;
         inAnimationName = clipIn;
         outAnimationName = clipOut;
@@ -171,6 +173,7 @@ public class TutorialElement : MonoBehaviour
             hiding = true;
             yield return new WaitForSeconds(animOutDelay);
             Global.animationCounter++;
+            counterRaised = true;
             _animation.Play(outAnimationName);
         }
         else
@@ -192,6 +195,7 @@ public class TutorialElement : MonoBehaviour
             animating = true;
             yield return new WaitForSeconds(animInDelay);
             Global.animationCounter++;
+            counterRaised = true;
             _animation.Play(inAnimationName);
         }
         else
