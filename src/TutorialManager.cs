@@ -73,12 +73,13 @@ public class TutorialManager : MonoBehaviour
     public static void Save(bool save = false)
     {
         TutorialStep _step = step;
+        BoostTutStep _boostStep = boostStep;
         // Boost steps 0..2 and the "setted" step are in-progress states; they are rolled back so a
         // resumed session starts that tutorial again from a stable point.
-        if ((int)boostStep <= 2)
-            boostStep = BoostTutStep.NotTrigerred;
-        if (boostStep == BoostTutStep.ItemsPageTutSetted)
-            boostStep = BoostTutStep.GoToItemsPage;
+        if ((int)_boostStep <= 2)
+            _boostStep = BoostTutStep.NotTrigerred;
+        if (_boostStep == BoostTutStep.ItemsPageTutSetted)
+            _boostStep = BoostTutStep.GoToItemsPage;
         
         string tutorialEvents = string.Empty;
         StringBuilder sb = new StringBuilder();
@@ -99,7 +100,7 @@ public class TutorialManager : MonoBehaviour
         // reads them by the same indexes, so any new field must be appended at the end.
         sb.Append((int) _step).Append(";").Append((int) infravisionStep).Append(";")
             .Append((int) rechargerStep).Append(";").Append((int)bountyStep).Append(";")
-            .Append((int)boostStep).Append(";").Append((int)qteStep).Append(";")
+            .Append((int)_boostStep).Append(";").Append((int)qteStep).Append(";")
             .Append((int)dailyMissionStep);
         PlayerPrefsController.prefsContainer.tutorialState = sb.ToString();
         if (save)
