@@ -642,6 +642,7 @@ public class Weapon : MonoBehaviour, IReset, ITime
 
 	public void ZoomOut()
 	{
+		this.timeManipulationEnabled = true;
 		GameGUI.instance.GUIScopeZoomOut(DeactivateScope);
 	}
 
