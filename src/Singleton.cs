@@ -47,7 +47,10 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     
     void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
     
     public void OnApplicationQuit()
