@@ -266,6 +266,7 @@ public class InGamePopupFactory : MonoBehaviour
 	{
 		// Picks the IAP for the diamonds the respawn needs; the button buys it straight away.
 		ShopItemData bestIAP = ShopController.GetBestPurchase(1, restartCost);
+		if (bestIAP == null) return;
 		Hashtable hashtable = new Hashtable();
 		hashtable.Add("BtnAction", new BasicPopupController.PopupButtonAction[]
 		{
