@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
 using MIVEFEN.ProjectModificators;
@@ -662,7 +663,7 @@ public class GameDataHolder
                 // Both a missing cost and an empty cost leave shopItemCost at its default.
                 if (dicItem.TryGetValue("cost_quant", out str2) && !string.IsNullOrEmpty(str2))
                 {
-                    shopItem.shopItemCost = float.Parse(str2);
+                    shopItem.shopItemCost = float.Parse(str2, CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("advert_out"))
@@ -1015,17 +1016,17 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    mission.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"]);
+                    mission.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTERadiusMod"))
                 {
-                    mission.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"]);
+                    mission.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEDropSpeedMod"))
                 {
-                    mission.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"]);
+                    mission.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("base_restart_cost"))
@@ -1040,12 +1041,12 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("delay_between_waves") && dicItem["delay_between_waves"] != string.Empty)
                 {
-                    mission.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"]);
+                    mission.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("time_between_spawning") && dicItem["time_between_spawning"] != string.Empty)
                 {
-                    mission.delayInWave = float.Parse(dicItem["time_between_spawning"]);
+                    mission.delayInWave = float.Parse(dicItem["time_between_spawning"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("gun_id") && dicItem["gun_id"] != string.Empty)
@@ -1208,7 +1209,7 @@ public class GameDataHolder
                 string str;
                 if (dicItem.TryGetValue("cost_quant", out str) && !string.IsNullOrEmpty(str))
                 {
-                    offer.offerPrice = float.Parse(str);
+                    offer.offerPrice = float.Parse(str, CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("advert_out"))
@@ -1406,37 +1407,37 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("speed_1"))
                 {
-                    enemy.normalSpeed = float.Parse(dicItem["speed_1"]);
+                    enemy.normalSpeed = float.Parse(dicItem["speed_1"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("speed_2"))
                 {
-                    enemy.actionSpeed = float.Parse(dicItem["speed_2"]);
+                    enemy.actionSpeed = float.Parse(dicItem["speed_2"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("acceleration"))
                 {
-                    enemy.acceleration = float.Parse(dicItem["acceleration"]);
+                    enemy.acceleration = float.Parse(dicItem["acceleration"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("reaction_time"))
                 {
-                    enemy.reactionDelay = float.Parse(dicItem["reaction_time"]);
+                    enemy.reactionDelay = float.Parse(dicItem["reaction_time"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    enemy.qtePart1SuccsessAngleMod = float.Parse(dicItem["QTEAngleMod"]);
+                    enemy.qtePart1SuccsessAngleMod = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTERadiusMod"))
                 {
-                    enemy.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"]);
+                    enemy.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEDropSpeedMod"))
                 {
-                    enemy.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"]);
+                    enemy.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"], CultureInfo.InvariantCulture);
                 }
 
                 // -1 tells SetInformationTemplate that a height or length was not given.
@@ -1444,12 +1445,12 @@ public class GameDataHolder
 
                 if (IsFieldCorrect(dicItem, "height"))
                 {
-                    height = float.Parse(dicItem["height"]);
+                    height = float.Parse(dicItem["height"], CultureInfo.InvariantCulture);
                 }
 
                 if (IsFieldCorrect(dicItem, "length"))
                 {
-                    length = float.Parse(dicItem["length"]);
+                    length = float.Parse(dicItem["length"], CultureInfo.InvariantCulture);
                 }
 
                 enemy.SetInformationTemplate(height, length);
@@ -1462,9 +1463,9 @@ public class GameDataHolder
                     // keeps its previous value.
                     if (whole.Length == 3)
                     {
-                        enemy.presentationPosition.x = float.Parse(whole[0]);
-                        enemy.presentationPosition.y = float.Parse(whole[1]);
-                        enemy.presentationPosition.z = float.Parse(whole[2]);
+                        enemy.presentationPosition.x = float.Parse(whole[0], CultureInfo.InvariantCulture);
+                        enemy.presentationPosition.y = float.Parse(whole[1], CultureInfo.InvariantCulture);
+                        enemy.presentationPosition.z = float.Parse(whole[2], CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -1474,9 +1475,9 @@ public class GameDataHolder
 
                     if (whole.Length == 3)
                     {
-                        enemy.presentationRotation.x = float.Parse(whole[0]);
-                        enemy.presentationRotation.y = float.Parse(whole[1]);
-                        enemy.presentationRotation.z = float.Parse(whole[2]);
+                        enemy.presentationRotation.x = float.Parse(whole[0], CultureInfo.InvariantCulture);
+                        enemy.presentationRotation.y = float.Parse(whole[1], CultureInfo.InvariantCulture);
+                        enemy.presentationRotation.z = float.Parse(whole[2], CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -1486,9 +1487,9 @@ public class GameDataHolder
 
                     if (whole.Length == 3)
                     {
-                        enemy.presentationScale.x = float.Parse(whole[0]);
-                        enemy.presentationScale.y = float.Parse(whole[1]);
-                        enemy.presentationScale.z = float.Parse(whole[2]);
+                        enemy.presentationScale.x = float.Parse(whole[0], CultureInfo.InvariantCulture);
+                        enemy.presentationScale.y = float.Parse(whole[1], CultureInfo.InvariantCulture);
+                        enemy.presentationScale.z = float.Parse(whole[2], CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -1656,7 +1657,7 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("reload_clip"))
                 {
-                    gun.reloadTime = float.Parse(dicItem["reload_clip"]);
+                    gun.reloadTime = float.Parse(dicItem["reload_clip"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("scope_id") && dicItem["scope_id"] != string.Empty)
@@ -1676,27 +1677,27 @@ public class GameDataHolder
                 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    gun.qteReloadSection = float.Parse(dicItem["QTEAngleMod"]);
+                    gun.qteReloadSection = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("reload_zoom_spd"))
                 {
-                    gun.reloadZoomedSpeed = float.Parse(dicItem["reload_zoom_spd"]);
+                    gun.reloadZoomedSpeed = float.Parse(dicItem["reload_zoom_spd"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("reload_unzoom_spd"))
                 {
-                    gun.reloadUnzoomedSpeed = float.Parse(dicItem["reload_unzoom_spd"]);
+                    gun.reloadUnzoomedSpeed = float.Parse(dicItem["reload_unzoom_spd"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("bolt_spd"))
                 {
-                    gun.boltSpeed = float.Parse(dicItem["bolt_spd"]);
+                    gun.boltSpeed = float.Parse(dicItem["bolt_spd"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("shoot_spd"))
                 {
-                    gun.shootSpeed = float.Parse(dicItem["shoot_spd"]);
+                    gun.shootSpeed = float.Parse(dicItem["shoot_spd"], CultureInfo.InvariantCulture);
                 }
 
                 // Add throws on a duplicate gun id.
@@ -1852,17 +1853,17 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    mission.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"]);
+                    mission.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTERadiusMod"))
                 {
-                    mission.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"]);
+                    mission.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEDropSpeedMod"))
                 {
-                    mission.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"]);
+                    mission.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("base_restart_cost"))
@@ -1907,17 +1908,17 @@ public class GameDataHolder
             }
             if (IsFieldCorrect(dict, "mod_normal_spd"))
             {
-                target.bonusNormalSpeed = float.Parse(dict["mod_normal_spd"]);
+                target.bonusNormalSpeed = float.Parse(dict["mod_normal_spd"], CultureInfo.InvariantCulture);
             }
 
             if (IsFieldCorrect(dict, "mod_alert_spd"))
             {
-                target.bonusAlertSpeed = float.Parse(dict["mod_alert_spd"]);
+                target.bonusAlertSpeed = float.Parse(dict["mod_alert_spd"], CultureInfo.InvariantCulture);
             }
 
             if (IsFieldCorrect(dict, "mod_cooldown"))
             {
-                target.bonusReactionDelay = float.Parse(dict["mod_cooldown"]);
+                target.bonusReactionDelay = float.Parse(dict["mod_cooldown"], CultureInfo.InvariantCulture);
             }
 
             if (IsFieldCorrect(dict, "target_spawn_amount"))
@@ -1980,15 +1981,15 @@ public class GameDataHolder
             }
             if (IsFieldCorrect(dict, "mod_normal_spd_fake_" + i))
             {
-                result[i - 1].bonusNormalSpeed = float.Parse(dict["mod_normal_spd_fake_" + i]);
+                result[i - 1].bonusNormalSpeed = float.Parse(dict["mod_normal_spd_fake_" + i], CultureInfo.InvariantCulture);
             }
             if (IsFieldCorrect(dict, "mod_alert_spd_fake_" + i))
             {
-                result[i - 1].bonusAlertSpeed = float.Parse(dict["mod_alert_spd_fake_" + i]);
+                result[i - 1].bonusAlertSpeed = float.Parse(dict["mod_alert_spd_fake_" + i], CultureInfo.InvariantCulture);
             }
             if (IsFieldCorrect(dict, "mod_cooldown_fake_" + i))
             {
-                result[i - 1].bonusReactionDelay = float.Parse(dict["mod_cooldown_fake_" + i]);
+                result[i - 1].bonusReactionDelay = float.Parse(dict["mod_cooldown_fake_" + i], CultureInfo.InvariantCulture);
             }
             if (IsFieldCorrect(dict, "fake_spawn_amount_" + i))
             {
@@ -2146,17 +2147,17 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    boss.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"]);
+                    boss.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTERadiusMod"))
                 {
-                    boss.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"]);
+                    boss.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEDropSpeedMod"))
                 {
-                    boss.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"]);
+                    boss.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"], CultureInfo.InvariantCulture);
                 }
 
                 // An empty restart cost is skipped here, leaving the default.
@@ -2276,12 +2277,12 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("delay_between_waves"))
                 {
-                    freelance.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"]);
+                    freelance.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("time_between_spawning"))
                 {
-                    freelance.delayInWave = float.Parse(dicItem["time_between_spawning"]);
+                    freelance.delayInWave = float.Parse(dicItem["time_between_spawning"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("kill_by"))
@@ -2479,12 +2480,12 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("delay_between_waves"))
                 {
-                    freelance.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"]);
+                    freelance.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("time_between_spawning"))
                 {
-                    freelance.delayInWave = float.Parse(dicItem["time_between_spawning"]);
+                    freelance.delayInWave = float.Parse(dicItem["time_between_spawning"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("mod_hp"))
@@ -2529,17 +2530,17 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    freelance.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"]);
+                    freelance.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTERadiusMod"))
                 {
-                    freelance.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"]);
+                    freelance.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEDropSpeedMod"))
                 {
-                    freelance.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"]);
+                    freelance.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("freelance_route") && dicItem["freelance_route"] != string.Empty)
@@ -2693,12 +2694,12 @@ public class GameDataHolder
 
                 if (IsFieldCorrect(dicItem, "delay_between_waves") && dicItem["delay_between_waves"] != string.Empty)
                 {
-                    dailyHunting.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"]);
+                    dailyHunting.delayBetweenWaves = float.Parse(dicItem["delay_between_waves"], CultureInfo.InvariantCulture);
                 }
 
                 if (IsFieldCorrect(dicItem, "time_between_spawning"))
                 {
-                    dailyHunting.delayInWave = float.Parse(dicItem["time_between_spawning"]);
+                    dailyHunting.delayInWave = float.Parse(dicItem["time_between_spawning"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("kill_by"))
@@ -2791,17 +2792,17 @@ public class GameDataHolder
 
                 if (dicItem.ContainsKey("QTEAngleMod"))
                 {
-                    dailyHunting.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"]);
+                    dailyHunting.qtePart1SuccessAngleMod = float.Parse(dicItem["QTEAngleMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTERadiusMod"))
                 {
-                    dailyHunting.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"]);
+                    dailyHunting.qtePart2SuccsessRadiusMod = float.Parse(dicItem["QTERadiusMod"], CultureInfo.InvariantCulture);
                 }
 
                 if (dicItem.ContainsKey("QTEDropSpeedMod"))
                 {
-                    dailyHunting.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"]);
+                    dailyHunting.qtePart2DropSpeedMod = float.Parse(dicItem["QTEDropSpeedMod"], CultureInfo.InvariantCulture);
                 }
 
                 dailyHuntingDict.Add(dailyHunting.id, dailyHunting);
