@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using MIVEFEN.ProjectModificators;
 using Xunit;
 
@@ -19,6 +20,20 @@ public class ContentTablesTests
 		Assert.Equal(144, GameDataHolder.GetGunMaxDmg(0));
 		Assert.Equal("extraGold", GameDataHolder.GetShopItem(ShopItemTypes.ShopGold, 3).iapID);
 		Assert.Equal(500, ModificatorsManager.Instance.GetInt("StartGoldAmount"));
+
+		// The tables' decimals read the same on a device whose culture writes them with a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			GameDataHolder.LoadGuns();
+			Assert.Equal(2.5f, GameDataHolder.GetGun(1).reloadTime);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+			GameDataHolder.LoadGuns();
+		}
 
 		// The diamond packs come from the discounted rows while that offer runs.
 		SpecialOfferManager.SpecialOfferType offer = SpecialOfferManager.activeOffer;
