@@ -64,6 +64,24 @@ public class EnergyAndXpTests : IDisposable
 		Assert.Equal(8, PlayerData.energy);
 	}
 
+	// The same time away with the game sent to the background: the resume counts it.
+	[Fact]
+	public void TimeAwayInTheBackgroundIsRefilledAtTheResume()
+	{
+		int refill = ModificatorsManager.Instance.GetInt("EnergyRefillTime");
+		PlayerData.energy = 5;
+		EnergyManager.instance.StopAllCoroutines();
+		EnergyManager.energyTimerActive = false;
+		PlayerPrefs.DeleteKey(EnergyManager.refillStartTimePrefs);
+		EnergyManager.StartEnergyTimer();
+		EngineHost.Run(30);
+
+		EngineHost.SendToAll("OnApplicationPause", true);
+		PlayerPrefs.SetString(EnergyManager.refillStartTimePrefs, DateTime.Now.AddSeconds(-2 * refill - 100).ToString());
+		EngineHost.SendToAll("OnApplicationPause", false);
+		Assert.Equal(7, PlayerData.energy);
+	}
+
 	[Fact]
 	public void EnergyStaysBetweenZeroAndTheMaximum()
 	{
