@@ -109,10 +109,12 @@ public class SaveTests : IDisposable
 	// has played on without it (xp 120, gold 920). The next start, signed in, loads the menu on the
 	// local save; the sign-in answers a few frames later, over the menu, and the popup offers both.
 	// The choice wins, the gold the menu then earns is saved, and the start after reads it back.
+	// A cloud save chosen but gone when it is loaded (deleted from another device) keeps the local one.
 	[Theory]
-	[InlineData(true, 500, 3100)]
-	[InlineData(false, 120, 920)]
-	public void ACloudConflictOffersBothSavesAndTheChoiceWins(bool chooseCloud, int xp, int gold)
+	[InlineData(true, false, 500, 3100)]
+	[InlineData(false, false, 120, 920)]
+	[InlineData(true, true, 120, 920)]
+	public void ACloudConflictOffersBothSavesAndTheChoiceWins(bool chooseCloud, bool cloudGone, int xp, int gold)
 	{
 		PlayGameServices.TestSignIn("player");
 		PlayerData.xp = 500;
@@ -138,6 +140,7 @@ public class SaveTests : IDisposable
 		Assert.True(popup);
 		Assert.Equal("120", popup.labels[0].display.text);
 		Assert.Equal("500", popup.labels[4].display.text);
+		if (cloudGone) PlayerPrefsController.ClearGPS();
 		if (chooseCloud) popup.DoAction2(); else popup.DoAction1();
 
 		Assert.True(Global.prefsLoaded);
