@@ -7,7 +7,7 @@ using MIVEFEN.AssetBundles;
 using UnityEngine;
 using Xunit;
 
-// Asset bundles (job 23): the config in Resources, the bundle server stand-in on the address that
+// Asset bundles: the config in Resources, the bundle server stand-in on the address that
 // the Resources text "AssetBundleServerURL" names, the bundle cache under persistentDataPath.
 public class AssetBundleTests
 {

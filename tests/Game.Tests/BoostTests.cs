@@ -2,7 +2,7 @@ using MIVEFEN.ProjectModificators;
 using UnityEngine;
 using Xunit;
 
-// Job 20: boosts, the boost bar, heat vision and the timelines that scale time, in a started
+// Boosts, the boost bar, heat vision and the timelines that scale time, in a started
 // mission (RifleScene) where they need one.
 public class BoostTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 18, enemy AI: the enemies that a mission sets up walk their routes, go on alert at a shot,
+// Enemy AI: the enemies that a mission sets up walk their routes, go on alert at a shot,
 // charge the player and attack, and stop for a stun grenade's time.
 public class EnemyAITests
 {

@@ -4,7 +4,7 @@ using MIVEFEN.ProjectModificators;
 using UnityEngine;
 using Xunit;
 
-// Job 14: energy spent on a mission and given back by the refill timer, unlimited energy as bought,
+// Energy spent on a mission and given back by the refill timer, unlimited energy as bought,
 // and the XP that raises the rank.
 public class EnergyAndXpTests : IDisposable
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The main menu (job 6) in the menu scene as MenuScene builds it, driven by touches on its buttons
+// The main menu in the menu scene as MenuScene builds it, driven by touches on its buttons
 // and by keys.
 public class MenuTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 17, mission set-up: the map page starts a mission through its loader; the map's scene wakes,
+// Mission set-up: the map page starts a mission through its loader; the map's scene wakes,
 // its MissionInitializer loads the map's spawners and the row's enemies and puts each on its
 // route, and the loader starts the game.
 public class MissionSetupTests

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Popups, options and input rebinding (job 7) over the menu scene as MenuScene builds it.
+// Popups, options and input rebinding over the menu scene as MenuScene builds it.
 public class PopupTests
 {
 	// The info popup opens with its texts; its OK button runs the handler given and closes it.

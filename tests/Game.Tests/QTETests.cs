@@ -6,7 +6,7 @@ using UnityEngine.Events;
 using Xunit;
 using MIVEFEN.ProjectModificators;
 
-// Job 21, the QTE: a hunter's attack hands it to the QTE manager, which runs the pre-part, the tap
+// The QTE: a hunter's attack hands it to the QTE manager, which runs the pre-part, the tap
 // stage, the break and the shot, and ends in the hunter's death or the player's.
 public class QTETests
 {
@@ -236,7 +236,7 @@ public class QTETests
 		}
 	}
 
-	// Job 22: killed by a hunter after a kill, with the given diamonds; the loader closes on the
+	// Killed by a hunter after a kill, with the given diamonds; the loader closes on the
 	// respawn offer, and the popup's animations are over.
 	static PopupGenericController RespawnOffer(MissionScene scene, int diamonds)
 	{

@@ -3,7 +3,7 @@ using MIVEFEN.ProjectModificators;
 using UnityEngine;
 using Xunit;
 
-// Job 19: the rifle in a started mission (RifleScene). The rifle's animator controller is not in
+// The rifle in a started mission (RifleScene). The rifle's animator controller is not in
 // the source, so the tests play its part: they enter its states, whose WeaponBehaviour calls the
 // weapon, and send the reload clip's event.
 public class RifleTests

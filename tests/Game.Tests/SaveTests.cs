@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 5: the player saved through PlayerPrefsController into PlayerPrefs and the Play Games
+// The player saved through PlayerPrefsController into PlayerPrefs and the Play Games
 // snapshots, and loaded back; the distributed prefs.
 public class SaveTests : IDisposable
 {
