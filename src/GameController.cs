@@ -477,7 +477,7 @@ public class GameController : MonoBehaviour, IReset
 		{
 		case MissionModes.Mission:
 			TryAddAttribute("highest_main_contracts_completed", SwrveUserAttributesManager.highestMainContractCompleted.ToString());
-			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessRate.ToString());
+			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessCount.ToString());
 			TryAddAttribute("qte_point1_success_rate", SwrveUserAttributesManager.qteFirstSectionRate.ToString());
 			TryAddAttribute("qte_point2_success_rate", SwrveUserAttributesManager.qteSecondSectionRate.ToString());
 			TryAddAttribute("qte_point3_success_rate", SwrveUserAttributesManager.qteThirdSectionRate.ToString());
@@ -488,7 +488,7 @@ public class GameController : MonoBehaviour, IReset
 			break;
 		case MissionModes.Boss:
 			TryAddAttribute("highest_mutant_contracts_completed", SwrveUserAttributesManager.highestBossCompleted.ToString());
-			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessRate.ToString());
+			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessCount.ToString());
 			TryAddAttribute("qte_point1_success_rate", SwrveUserAttributesManager.qteFirstSectionRate.ToString());
 			TryAddAttribute("qte_point2_success_rate", SwrveUserAttributesManager.qteSecondSectionRate.ToString());
 			TryAddAttribute("qte_point3_success_rate", SwrveUserAttributesManager.qteThirdSectionRate.ToString());
@@ -499,14 +499,14 @@ public class GameController : MonoBehaviour, IReset
 			break;
 		case MissionModes.FreelanceHunter:
 			TryAddAttribute("freelance_predator_success_rate", SwrveUserAttributesManager.freelancePredatorTotalRate.ToString());
-			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessRate.ToString());
+			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessCount.ToString());
 			TryAddAttribute("qte_point1_success_rate", SwrveUserAttributesManager.qteFirstSectionRate.ToString());
 			TryAddAttribute("qte_point2_success_rate", SwrveUserAttributesManager.qteSecondSectionRate.ToString());
 			TryAddAttribute("qte_point3_success_rate", SwrveUserAttributesManager.qteThirdSectionRate.ToString());
 			break;
 		case MissionModes.DailyHunting:
 			TryAddAttribute("daily_hunting_success_rate", SwrveUserAttributesManager.dailyHuntingTotalRate.ToString());
-			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessRate.ToString());
+			TryAddAttribute("qte_success_rate", SwrveUserAttributesManager.qteSuccessCount.ToString());
 			TryAddAttribute("qte_point1_success_rate", SwrveUserAttributesManager.qteFirstSectionRate.ToString());
 			TryAddAttribute("qte_point2_success_rate", SwrveUserAttributesManager.qteSecondSectionRate.ToString());
 			TryAddAttribute("qte_point3_success_rate", SwrveUserAttributesManager.qteThirdSectionRate.ToString());

@@ -65,7 +65,7 @@ public static class GameStatusHolder
     public static int qteWinCnt
     {
         get { return PlayerPrefsController.prefsContainer.qteWinCnt; }
-        set { if (value > 0) { SwrveUserAttributesManager.qteSuccessRate++; } thisMissionQTEResult = 1; }
+        set { if (value > 0) { SwrveUserAttributesManager.qteSuccessCount++; } thisMissionQTEResult = 1; }
     }
 
     /// <summary>

@@ -220,24 +220,24 @@ public class SwrveUserAttributesManager : MonoBehaviour
         set { PlayerPrefs.SetInt("SWRVEtotalQTELaunched", value); }
     }
     /// <summary>
-    /// Despite its name, this holds the count of successful QTEs under the "SWRVEtotalQTESuccess"
-    /// key. QTESuccessRate turns it into a percentage.
+    /// The count of successful QTEs under the "SWRVEtotalQTESuccess" key. QTESuccessRate turns it
+    /// into a percentage.
     /// </summary>
-    public static int qteSuccessRate
+    public static int qteSuccessCount
     {
         get { return PlayerPrefs.GetInt("SWRVEtotalQTESuccess", 0); }
         set { PlayerPrefs.SetInt("SWRVEtotalQTESuccess", value); }
     }
     public static float QTESuccessRate
     {
-        get { return totalQTELaunched == 0 ? 0 : (int)((float)qteSuccessRate / (float)totalQTELaunched * 100); }
+        get { return totalQTELaunched == 0 ? 0 : (int)((float)qteSuccessCount / (float)totalQTELaunched * 100); }
     }
     public static int totalOwnedBoosts
     {
         // This sums the three item slots exposed separately below: 0, 1 and 2.
         get { return PlayerData.GetItem(0) + PlayerData.GetItem(1) + PlayerData.GetItem(2); }
     }
-    public static int totalOwnedCrystalBullet
+    public static int totalOwnedBatteryRecharger
     {
         get { return PlayerData.GetItem(0); }
     }
@@ -245,7 +245,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
     {
         get { return PlayerData.GetItem(1); }
     }
-    public static int totalOwnedBatteryRecharger
+    public static int totalOwnedCrystalBullet
     {
         get { return PlayerData.GetItem(2); }
     }
@@ -351,10 +351,9 @@ public class SwrveUserAttributesManager : MonoBehaviour
         get { return PlayerPrefs.GetInt("SWRVEtotalReloads", 0); }
         set { PlayerPrefs.SetInt("SWRVEtotalReloads", value); }
     }
-    public static int manualReloads
+    public static int manualReloadPercent
     {
-        // Despite its name, this is a percentage: user-triggered reloads over all reloads. For
-        // example, 1 in 3 gives 33.
+        // User-triggered reloads over all reloads, as a percentage. For example, 1 in 3 gives 33.
         get { return totalReloads == 0 ? 0 : (int)((float)userTrigeredReloads / (float)totalReloads * 100); }
     }
     public static string canAffordNextGun
