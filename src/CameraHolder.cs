@@ -249,10 +249,9 @@ public class CameraHolder: MonoBehaviour, IReset {
     }
 
     /// <summary>
-    /// Despite its name, this overload toggles whether both world cameras render rather than
-    /// changing field of view.
+    /// Toggles whether both world cameras render.
     /// </summary>
-    internal void SetFPSCamFov(bool state) {
+    internal void SetFPSCamsEnabled(bool state) {
         fpsLongDistanceCamera.enabled = fpsCloseDistanceCamera.enabled = state;
     }
 }

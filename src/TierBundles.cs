@@ -35,19 +35,19 @@ public class TierBundles : MonoBehaviour
         currentTierTag = "map" + mapNo;
         tierBundles = AssetBundleManager.GetBundleIdsByTag(currentTierTag);
 
-        // Despite its name, this flag stays true only when every bundle with the tag is cached. A
-        // tag with no bundles also counts as downloaded.
-        bool isAnyDownloaded = true;
+        // True only when every bundle with the tag is cached. A tag with no bundles also counts as
+        // downloaded.
+        bool allDownloaded = true;
         for (int i = 0; i < tierBundles.Count; i++)
         {
             if (!AssetBundleManager.IsCached(tierBundles[i]))
             {
-                isAnyDownloaded = false;
+                allDownloaded = false;
                 break;
             }
         }
 
-        if (isAnyDownloaded)
+        if (allDownloaded)
         {
             downloadAssistant.Disable();
         }
