@@ -304,7 +304,7 @@ public class DailyItemController : MonoBehaviour, ILangUpdatable
 
 	private void EnableSliders()
 	{
-		InstantVideo.IsReady(true);
+		InstantVideo.SetReady(true);
 		SpecialOfferSlider.SetCanShow(true);
 	}
 
@@ -380,7 +380,7 @@ public class DailyItemController : MonoBehaviour, ILangUpdatable
 		// The item reward id is offset by 4 relative to the item index used by PlayerData.
 		PlayerData.AddToItemWithBar(item.rewardID2 - 4, item.rewardQuant2);
 		CoroutineManager.LaunchSafe(global::Global.CheckAnimCnt, SpecialOfferManager.TryShowMenuPopup);
-		InstantVideo.IsReady(true);
+		InstantVideo.SetReady(true);
 		SpecialOfferSlider.SetCanShow(true);
 	}
 

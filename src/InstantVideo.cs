@@ -302,7 +302,7 @@ public class InstantVideo : MonoBehaviour
 	/// Unlike CanShowPromo this does not null-check Instance, so it needs an InstantVideo in the
 	/// scene.
 	/// </summary>
-	public static void IsReady(bool isReady)
+	public static void SetReady(bool isReady)
 	{
 		Instance.isReady = isReady;
 		Instance.Refresh();

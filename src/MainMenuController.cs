@@ -109,7 +109,7 @@ public class MainMenuController : MonoBehaviour
             }
             else
             {
-                InstantVideo.IsReady(true);
+                InstantVideo.SetReady(true);
                 SpecialOfferSlider.SetCanShow(true);
             }
         }
@@ -318,7 +318,7 @@ public class MainMenuController : MonoBehaviour
         {
             case Global.MenuPages.Main:
                 OpenShopFreeResourcesPage();
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 break;
             case Global.MenuPages.Shop:
@@ -397,7 +397,7 @@ public class MainMenuController : MonoBehaviour
                 SoundManager.Instance.PlayVerticalMove();
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 SetWeaponsText();
                 OpenShopFreeResourcesPage();
@@ -521,7 +521,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Main:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
 
                 // Three: gun window, bottom bar and gun camera. The paginator buttons and gun name
@@ -555,7 +555,7 @@ public class MainMenuController : MonoBehaviour
                 Invoke("HideMainBG", 0.35f);
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 Global.animationCounter += 3;
                 CoroutineManager.LaunchCoroutine(animationManager.mapMainWindow.PlayAnimationDelayed("SlideOutBottom", 0.2f));
@@ -633,7 +633,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 MapAnimationOut(animationManager.itemsPage);
                 break;
@@ -750,7 +750,7 @@ public class MainMenuController : MonoBehaviour
         }
 
         Global.ActivePage = Global.MenuPages.Map;
-        InstantVideo.IsReady(true);
+        InstantVideo.SetReady(true);
         SpecialOfferSlider.SetCanShow(true);
     }
 
@@ -853,7 +853,7 @@ public class MainMenuController : MonoBehaviour
         }
 
         Global.ActivePage = Global.MenuPages.Main;
-        InstantVideo.IsReady(true);
+        InstantVideo.SetReady(true);
         SpecialOfferSlider.SetCanShow(true);
     }
 
@@ -876,7 +876,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Main:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 Global.animationCounter += 2;
 
@@ -903,7 +903,7 @@ public class MainMenuController : MonoBehaviour
                 ShopSelectionAnimationIn(animationManager.shopFreeResources);
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 MapAnimationOut(animationManager.shopSelection);
                 break;
@@ -934,7 +934,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Main:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
 
                 Global.animationCounter += 2;
@@ -976,7 +976,7 @@ public class MainMenuController : MonoBehaviour
                 PageChangeSimpleAnimationIn(animationManager.shopEnergy, animationManager.shopSelection);
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 MapAnimationOut(animationManager.shopEnergy);
                 break;
@@ -1000,7 +1000,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Main:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
 
                 Global.animationCounter += 2;
@@ -1040,7 +1040,7 @@ public class MainMenuController : MonoBehaviour
                     OpenDailyMissionsPage);
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 MapAnimationOut(animationManager.shopFreeResources);
                 break;
@@ -1064,7 +1064,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Main:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
 
                 Global.animationCounter += 2;
@@ -1107,7 +1107,7 @@ public class MainMenuController : MonoBehaviour
                     OpenDailyMissionsPage);
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 MapAnimationOut(animationManager.shopDiamonds);
                 break;
@@ -1130,7 +1130,7 @@ public class MainMenuController : MonoBehaviour
         switch (Global.ActivePage)
         {
             case Global.MenuPages.Main:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
 
                 Global.animationCounter += 2;
@@ -1172,7 +1172,7 @@ public class MainMenuController : MonoBehaviour
                     OpenDailyMissionsPage);
                 break;
             case Global.MenuPages.Map:
-                InstantVideo.IsReady(false);
+                InstantVideo.SetReady(false);
                 SpecialOfferSlider.SetCanShow(false);
                 MapAnimationOut(animationManager.shopGold);
                 break;
