@@ -65,13 +65,13 @@ public class PostGameSpecialOffer : MonoBehaviour
 	{
 		// The diamond-priced boost (34) is preferred when the player can afford it, otherwise the
 		// alternative boost (33) is shown.
-		postGameOffer = GameDataHolder.shopItems[34];
+		postGameOffer = GameDataHolder.shopItems[boostForDiamondID];
 		if (PlayerData.diamonds >= postGameOffer.shopItemCost)
 		{
 			SetupBoostGUI();
 			return;
 		}
-		postGameOffer = GameDataHolder.shopItems[33];
+		postGameOffer = GameDataHolder.shopItems[boostForMoneyID];
 		SetupBoostGUI();
 	}
 
@@ -89,19 +89,19 @@ public class PostGameSpecialOffer : MonoBehaviour
 		// DiamondGoldMult.
 		if (PlayerData.diamonds < GlobalHelper.GetBoostsMinPrice())
 		{
-			ShowOffer(19);
+			ShowOffer(diamondOfferID);
 		}
 		else if (GlobalHelper.BestGunCashCondition())
 		{
-			ShowOffer(6);
+			ShowOffer(goldOfferID);
 		}
 		else if (PlayerData.gold > PlayerData.diamonds * ModificatorsManager.Instance.GetInt("DiamondGoldMult"))
 		{
-			ShowOffer(19);
+			ShowOffer(diamondOfferID);
 		}
 		else
 		{
-			ShowOffer(6);
+			ShowOffer(goldOfferID);
 		}
 	}
 
