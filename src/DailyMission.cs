@@ -92,7 +92,7 @@ public class DailyMission : MonoBehaviour
         Global.OnNetworkStateChanged -= HandleOnNetworkStateChanged;
         // The playtime tick handler is added in RefreshText for mission id 2, so it has to be
         // removed here to stop ticks reaching a disabled row.
-        if (data != null && data.id == 2)
+        if (data != null && data.id == DailyMissionManager.PLAY_FOR)
         {
             PlaytimeTimer.Instance.tickAction -= UpdatePlaytimeMissionTime;
         }
@@ -164,7 +164,7 @@ public class DailyMission : MonoBehaviour
             case DailyMissionType.Other:
                 // Mission id 2 is the playtime mission. Removing the handler first keeps it to a
                 // single subscription when Init runs again, for example on a language change.
-                if (data.id == 2)
+                if (data.id == DailyMissionManager.PLAY_FOR)
                 {
                     if (missionClaimed)
                     {
@@ -193,7 +193,7 @@ public class DailyMission : MonoBehaviour
                 requirementsTextMesh.UpdateTextAndSize(PrepareMissionName());
                 // Id 8 counts as done as soon as it is shown. Its progress is set to 1, so it
                 // meets any target of 1 or less.
-                if (data.id == 8 && !missionClaimed)
+                if (data.id == LUCKY_MISSION_ID && !missionClaimed)
                 {
                     currentProgress = 1f;
                     SetClaimButtonActive(StringManager.GetData("button_claim"));
@@ -355,7 +355,7 @@ public class DailyMission : MonoBehaviour
             DailyMissionManager.DailyCompleted(missionHolderNo);
             missionClaimed = true;
             AddReward();
-            if (data.id == 2)
+            if (data.id == DailyMissionManager.PLAY_FOR)
             {
                 PlaytimeTimer.RemoveTimeStamp("PlayFor30Minutes");
                 PlaytimeTimer.Instance.tickAction -= UpdatePlaytimeMissionTime;
