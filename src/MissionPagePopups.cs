@@ -333,7 +333,7 @@ public class MissionPagePopups : MonoBehaviour
             case RecommendDamageStatus.Owned:    //Fall back to a previous popup version if recommend lock ran out
                 // Here levelID 100 selects the underwater layout, so the reopened popup keeps the
                 // water-drop icon variant.
-                ShowGunOwnedMissionPopup(missionSelectionController.selectedMission.recommendedDamage, (missionSelectionController.selectedMission.levelID == 100 ? true : false));
+                ShowGunOwnedMissionPopup(missionSelectionController.selectedMission.recommendedDamage, missionSelectionController.selectedMission.levelID == Constants.underwaterLevelID);
                 break;
             case RecommendDamageStatus.ErrorInContent: //If somehow recommendstatus is never true, then ignore to avoid loops
                 break;

@@ -348,7 +348,7 @@ public class MissionPageStats : MonoBehaviour
 			}
 			missionSelectionController.selectedMission = new GameMissionData(GameDataHolder.missions[selectedLevelID], MissionModes.Mission);
 			// Level id 100 is the one that flags the water requirement on the page.
-			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == 100);
+			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == Constants.underwaterLevelID);
 			statsHelper.SetRecommendedDamage(missionSelectionController.selectedMission.recommendedDamage);
 			statsHelper.SetObjective(missionSelectionController.selectedMission.GetLevelDescriptionData(GameMissionData.DescriptionOccurence.MissionPage));
 			num2 = Mathf.RoundToInt((float)missionSelectionController.selectedMission.goldSuccess * num);
@@ -364,7 +364,7 @@ public class MissionPageStats : MonoBehaviour
 				break;
 			}
 			missionSelectionController.selectedMission = new GameMissionData(GameDataHolder.bosses[selectedBossID], MissionModes.Boss);
-			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == 100);
+			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == Constants.underwaterLevelID);
 			statsHelper.SetRecommendedDamage(missionSelectionController.selectedMission.recommendedDamage);
 			statsHelper.SetObjective(missionSelectionController.selectedMission.GetLevelDescriptionData(GameMissionData.DescriptionOccurence.MissionPage));
 			num2 = Mathf.RoundToInt((float)missionSelectionController.selectedMission.goldSuccess * num);
@@ -388,7 +388,7 @@ public class MissionPageStats : MonoBehaviour
 			{
 				missionSelectionController.selectedMission = PlayerData.GetFreelancePrey(selectedMap);
 			}
-			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == 100);
+			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == Constants.underwaterLevelID);
 			statsHelper.SetRecommendedDamage(missionSelectionController.selectedMission.recommendedDamage);
 			statsHelper.SetObjective(missionSelectionController.selectedMission.GetLevelDescriptionData(GameMissionData.DescriptionOccurence.MissionPage));
 			num2 = Mathf.RoundToInt((float)missionSelectionController.selectedMission.goldSuccess * num);
@@ -410,7 +410,7 @@ public class MissionPageStats : MonoBehaviour
 			{
 				missionSelectionController.selectedMission = PlayerData.GetFreelanceHunter(selectedMap);
 			}
-			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == 100);
+			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == Constants.underwaterLevelID);
 			statsHelper.SetRecommendedDamage(missionSelectionController.selectedMission.recommendedDamage);
 			statsHelper.SetObjective(missionSelectionController.selectedMission.GetLevelDescriptionData(GameMissionData.DescriptionOccurence.MissionPage));
 			num2 = Mathf.RoundToInt((float)missionSelectionController.selectedMission.goldSuccess * num);
@@ -424,7 +424,7 @@ public class MissionPageStats : MonoBehaviour
 				break;
 			}
 			missionSelectionController.selectedMission = new GameMissionData(GameDataHolder.dailyHuntingMissions[PlayerData.GetCurrentDailyHuntingMission()], MissionModes.DailyHunting);
-			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == 100);
+			statsHelper.SetWaterReq(missionSelectionController.selectedMission.levelID == Constants.underwaterLevelID);
 			statsHelper.SetRecommendedDamage(missionSelectionController.selectedMission.recommendedDamage);
 			statsHelper.SetObjective(missionSelectionController.selectedMission.GetLevelDescriptionData(GameMissionData.DescriptionOccurence.MissionPage));
 			// The computed gold value is not used for daily hunts; the reward shown is the

@@ -595,7 +595,7 @@ public class MissionSelectionController : MonoBehaviour, ILangUpdatable
 			case MissionModes.FreelanceHunter:
 				// Freelance missions with levelID 100 use the underwater variant of the gun
 				// popups.
-				if (selectedMission.levelID == 100)
+				if (selectedMission.levelID == Constants.underwaterLevelID)
 					RecommendedGunCheckUnderwater();
 				else
 					RecommendedGunCheckMission();
