@@ -21,7 +21,7 @@ public class GunLockTimer : MonoBehaviour
     //initial check
     public void Init()
     {
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             Run(i);
         }
@@ -40,7 +40,7 @@ public class GunLockTimer : MonoBehaviour
     //reset all coroutines and rerun them after check
     public static void ResetLock()
     {
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             if (gunLockTimerList.ContainsKey(i))
             {
@@ -52,7 +52,7 @@ public class GunLockTimer : MonoBehaviour
             // (-1, -1) asks the listeners to clear their labels.
             updateTimer(-1, -1);
         }
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             Run(i);
         }

@@ -35,7 +35,7 @@ public class GunPageBundleManager : MonoBehaviour
     {
         gunBundles = new Dictionary<string, GunBundleElement>();
         string gunBundleName;
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             gunBundleName = string.Format(gunBundleFormat, i + 1);
             GunBundleElement gunBundle = new GunBundleElement(OnComplete);

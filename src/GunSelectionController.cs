@@ -300,7 +300,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
         int result = 1;
         
         // Only groups 0 to 13 are scanned, matching the paginator range.
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             tempGunOwnedID = PlayerData.GetOwnedGun(i);
             if (tempGunOwnedID <= 0) continue;
@@ -451,7 +451,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
 
     void UpdateGunPaginator()
     {
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             gunPaginatorHelper.SetGunSelectionStatus(i, GunPaginatorHelper.PaginatorSelectStatus.Unselected);
         }
@@ -473,7 +473,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
     {
         // A group is unlocked once the map tier reaches the mapLockMin of its level 1 gun, index
         // i*15+1.
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             // Slowna implementacja: lepszym rozwiazaniem bylaby referencja do pierwszej lufy dla kazdej grupy (0 to MAX_INT).  
             if (GameDataHolder.guns[i*15+1].mapLockMin <= PlayerData.latestTier)

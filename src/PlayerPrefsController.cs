@@ -545,7 +545,7 @@ public class PrefsContainer
     public int rank;
     public int[] usableItems = new int[3];
     /// <summary>
-    /// ownedGuns and gunStatus both hold 14 entries; Init loops a fixed 14 over both.
+    /// ownedGuns and gunStatus both hold 14 entries; Init loops Constants.gunCount (14) over both.
     /// </summary>
     public int[] ownedGuns = new int[14];
     public GunStatus[] gunStatus = new GunStatus[14];
@@ -714,7 +714,7 @@ public class PrefsContainer
         {
             usableItems[i] = 1;
         }
-        for (int i = 0; i < 14; i++)
+        for (int i = 0; i < Constants.gunCount; i++)
         {
             ownedGuns[i] = 0;
             gunStatus[i] = GunStatus.NotOwned;
