@@ -41,6 +41,6 @@ public struct Gun
     {
         // Level 14 is treated as the top upgrade. Any other value, including higher ones, counts
         // as not maxed.
-        return upgradeLevel == 14;
+        return upgradeLevel == Constants.maximumUpgradeLevel;
     }
 }

@@ -52,7 +52,7 @@ public class GunAnimationHelper : AnimationHelper
         {
             // There is no next value at upgrade level 14, before the gun is owned, or when the
             // next level has the same value; the arrow and the next column are hidden then.
-            if (gun.upgradeLevel == 14 || controller.ownedGunLvl <= 0 || IsStatsSame())
+            if (gun.upgradeLevel == Constants.maximumUpgradeLevel || controller.ownedGunLvl <= 0 || IsStatsSame())
             {
                 nextStats.Clear();
                 arrow.enabled = false;

@@ -342,7 +342,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
     {
         // Arrows hide at upgrade level 14 or when the gun is not owned, as there is no next level
         // to compare.
-        if (GameDataHolder.guns[selectedGunID].upgradeLevel == 14 || ownedGunLvl <= 0)
+        if (GameDataHolder.guns[selectedGunID].upgradeLevel == Constants.maximumUpgradeLevel || ownedGunLvl <= 0)
         {
             statsArrow.DisableAll();
         }
