@@ -62,8 +62,7 @@ public class Constants
     public const int enemyLayer = 19;
     public const int enemyQTELayer = 18;
     /// <summary>
-    /// The same as the hard-coded ID 1 in MissionEnemyBundles, which gets the zombie variant
-    /// handling.
+    /// The enemy ID that MissionEnemyBundles gives the zombie variant handling.
     /// </summary>
     public const int zombieID = 1;
     public const int bossShotsRequired = 3;

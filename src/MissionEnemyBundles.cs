@@ -28,7 +28,7 @@ public class MissionEnemyBundles : MonoBehaviour
         string keyID;
         // ID 1 picks a random variant each call, so two calls can return different prefabs. It
         // returns null if that variant failed to load.
-        if (enemyID == 1)
+        if (enemyID == Constants.zombieID)
         {
             keyID = string.Format("{0}_{1}", enemyID, RandomZombie());
         }
@@ -58,12 +58,12 @@ public class MissionEnemyBundles : MonoBehaviour
     {
         string keyID = enemyID.ToString();
         // ID 1 is stored per variant, so its first variant, "1_1", tells that it is loaded.
-        if (!enemiesPrefabs.ContainsKey(enemyID == 1 ? keyID + "_1" : keyID))
+        if (!enemiesPrefabs.ContainsKey(enemyID == Constants.zombieID ? keyID + "_1" : keyID))
         {
             string bundleName = GetBundleName(enemyID);
             yield return AssetBundleManager.LoadAssetBundle(bundleName, null);
             string assetName;
-            if (enemyID == 1)
+            if (enemyID == Constants.zombieID)
             {
                 for (int i = 1; i <= 5; i++)
                 {
@@ -112,6 +112,6 @@ public class MissionEnemyBundles : MonoBehaviour
     {
         // The upper bound of the int Range is exclusive, so this gives 1 to 5, matching
         // zombieTypeCount.
-        return UnityEngine.Random.Range(1, 6); //from 1 to 5 currently
+        return UnityEngine.Random.Range(1, Constants.zombieTypeCount + 1); //from 1 to 5 currently
     }
 }

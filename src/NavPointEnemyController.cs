@@ -893,7 +893,7 @@ public abstract class NavPointEnemyController : MonoBehaviour, ITime {
 
 		stats.hp = 0;
 		// Enemy id 1 counts as a zombie here and in IsZombie.
-		if (stats.id == 1)
+		if (stats.id == Constants.zombieID)
 		{
 			PlayerData.totalZombieKilled += 1;
 		}
@@ -1068,7 +1068,7 @@ public abstract class NavPointEnemyController : MonoBehaviour, ITime {
 	
 	public bool IsZombie()
 	{
-		if (stats.id == 1)
+		if (stats.id == Constants.zombieID)
 		{
 			return true;
 		}
