@@ -92,9 +92,9 @@ public class ItemBar : MonoBehaviour
     public void UpdateStats()
 	{
 		// Item ids map to labels: 2 is crystal bullet, 1 is stun grenade, 0 is recharger.
-		crystalBullet.UpdateText(PlayerData.GetItem(2).ToStringCurrency());
-		stunGrenade.UpdateText(PlayerData.GetItem(1).ToStringCurrency());
-		recharger.UpdateText(PlayerData.GetItem(0).ToStringCurrency());
+		crystalBullet.UpdateText(PlayerData.GetItem(Constants.CRYSTAL_BULLET_ID).ToStringCurrency());
+		stunGrenade.UpdateText(PlayerData.GetItem(Constants.GRENADE_ITEM_ID).ToStringCurrency());
+		recharger.UpdateText(PlayerData.GetItem(Constants.RECHARGER_ITEM_ID).ToStringCurrency());
     }
 
     /// <summary>
@@ -107,18 +107,18 @@ public class ItemBar : MonoBehaviour
 
         switch (itemID)
         {
-            case 0:
-                startingAmount = PlayerData.GetItem(0);
+            case Constants.RECHARGER_ITEM_ID:
+                startingAmount = PlayerData.GetItem(Constants.RECHARGER_ITEM_ID);
                 StartCoroutine(IncreaseItemAnimation(startingAmount - deltaAmount, startingAmount, recharger.display));
                 break;
 
-            case 1:
-                startingAmount = PlayerData.GetItem(1);
+            case Constants.GRENADE_ITEM_ID:
+                startingAmount = PlayerData.GetItem(Constants.GRENADE_ITEM_ID);
                 StartCoroutine(IncreaseItemAnimation(startingAmount - deltaAmount, startingAmount, stunGrenade.display));
                 break;
 
-            case 2:
-                startingAmount = PlayerData.GetItem(2);
+            case Constants.CRYSTAL_BULLET_ID:
+                startingAmount = PlayerData.GetItem(Constants.CRYSTAL_BULLET_ID);
                 StartCoroutine(IncreaseItemAnimation(startingAmount - deltaAmount, startingAmount, crystalBullet.display));
                 break;
         }
