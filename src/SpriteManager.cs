@@ -127,17 +127,17 @@ public class SpriteManager : PersistentSingleton<SpriteManager>
     /// </summary>
     internal Sprite GetGoldSprite()
     {
-        return SpriteManager.Instance.GetUsableItem(3);
+        return SpriteManager.Instance.GetUsableItem(Constants.GOLD_ID);
     }
 
     internal Sprite GetDiamondSprite()
     {
-        return SpriteManager.Instance.GetUsableItem(1);
+        return SpriteManager.Instance.GetUsableItem(Constants.DIAMOND_ID);
     }
 
     internal Sprite GetEnergySprite()
     {
-        return SpriteManager.Instance.GetUsableItem(7);
+        return SpriteManager.Instance.GetUsableItem(Constants.ENERGY_ID);
     }
 
     /// <summary>
