@@ -574,7 +574,7 @@ public class GameGUI : MonoBehaviour, IReset
 		case TutorialStep.NotStarted:
 			return;
 		case TutorialStep.TouchMoveButtons:
-			DisableGUIElement(9, 0f);
+			DisableGUIElement(GUIManager.ElementType.energy, 0f);
 			Global.onBackAction = delegate
 			{
 			};

@@ -124,14 +124,14 @@ public class PlayerMoveController : MonoBehaviour, IReset, ITime
     {
         moveLeft = true;
         moveRight = false;
-        GameGUI.DisableGUIElements(0, 1, 2, 3, 7, 9);
+        GameGUI.DisableGUIElements(0, 1, 2, 3, GUIManager.ElementType.life, GUIManager.ElementType.energy);
     }
 
     public void MoveRight()
     {
         moveLeft = false;
         moveRight = true;
-        GameGUI.DisableGUIElements(0, 1, 2, 4, 7, 9);
+        GameGUI.DisableGUIElements(0, 1, 2, 4, GUIManager.ElementType.life, GUIManager.ElementType.energy);
     }
 
     public void MoveStop()
