@@ -321,7 +321,7 @@ public class InputRebindWindow : MonoBehaviour {
 		StartAxisDetect( GameInputAxis.Move );
 	}
 
-	float	detectDelaySeconds	= 5f;
+	float	detectDelaySeconds	= detectDelay;
 	/// <summary>
 	/// Clears Unity's axis state first so a stick still held from the menu does not register
 	/// instantly. Unlike key detection, the back action stays enabled.
