@@ -771,7 +771,7 @@ public class MainMenuController : MonoBehaviour
 
         Hashtable data = new Hashtable();
         data.Add("BtnAction",
-            (object) new BasicPopupController.PopupButtonAction[]
+            new BasicPopupController.PopupButtonAction[]
             {
                 () =>
                 {
@@ -781,10 +781,10 @@ public class MainMenuController : MonoBehaviour
                 },
                 () => { PopupHelper.ClosePopup(); }
             });
-        data.Add("PopupText", (object) new StringData[] {new StringData(String.Empty), StringManager.GetData("popup_quit")});
-        data.Add("ButtonText", (object) new StringData[] {StringManager.GetData("button_quit"), StringManager.GetData("button_no")});
-        data.Add("ButtonActive", (object) new[] {true, true});
-        data.Add("IapActive", (object) false);
+        data.Add("PopupText", new StringData[] {new StringData(String.Empty), StringManager.GetData("popup_quit")});
+        data.Add("ButtonText", new StringData[] {StringManager.GetData("button_quit"), StringManager.GetData("button_no")});
+        data.Add("ButtonActive", new[] {true, true});
+        data.Add("IapActive", false);
 
         Hashtable positions = new Hashtable();
         // Moves the first popup text slightly up and toward the camera.
