@@ -174,9 +174,7 @@ namespace MIVEFEN.AssetBundles
 
         List<string> GetEnemiesBundles()
         {
-            List<string> bundles = GameDataHolder.GetEnemiesList();
-
-            return bundles;
+            return GameDataHolder.GetEnemiesList();
         }
 
         #endregion

@@ -1029,8 +1029,7 @@ namespace MIVEFEN.AssetBundles
 
         public static bool UseOldConfg()
         {
-            bool b = LoadOldConfig();
-            return b;
+            return LoadOldConfig();
         }
 
         public static void CheckNewConfigVersion(AssetBundleConfig newConfig)
