@@ -105,8 +105,7 @@ public class DebugAttackArea : MonoBehaviour {
         if (!Init)
             Initialize();
 
-        string[] data = missionData[row].Split('\t');
-        return data;
+        return missionData[row].Split('\t');
     }
 
     public static string[] GetBossDataRow(int row)
@@ -114,8 +113,7 @@ public class DebugAttackArea : MonoBehaviour {
         if (!Init)
             Initialize();
 
-        string[] data = bossData[row].Split('\t');
-        return data;
+        return bossData[row].Split('\t');
     }
 
     public static string[] GetFreelance1DataRow(int row)
@@ -123,8 +121,7 @@ public class DebugAttackArea : MonoBehaviour {
         if (!Init)
             Initialize();
 
-        string[] data = freelance1Data[row].Split('\t');
-        return data;
+        return freelance1Data[row].Split('\t');
     }
 
     public static string[] GetFreelance2DataRow(int row)
@@ -132,8 +129,7 @@ public class DebugAttackArea : MonoBehaviour {
         if (!Init)
             Initialize();
 
-        string[] data = freelance2Data[row].Split('\t');
-        return data;
+        return freelance2Data[row].Split('\t');
     }
 
     /// <summary>
