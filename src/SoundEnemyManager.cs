@@ -182,8 +182,7 @@ public class SoundEnemyManager : PersistentSingleton<SoundEnemyManager>
         // Callers always get a list, never null, even before the singleton exists.
         if (PersistentSingleton<SoundEnemyManager>.Instance == null)
         {
-            List<AudioClip> clips = new List<AudioClip>();
-            return clips;
+            return new List<AudioClip>();
         }
         switch (groupSound)
         {
@@ -203,8 +202,7 @@ public class SoundEnemyManager : PersistentSingleton<SoundEnemyManager>
     {
         if (PersistentSingleton<SoundEnemyManager>.Instance == null)
         {
-            List<AudioClip> clips = new List<AudioClip>();
-            return clips;
+            return new List<AudioClip>();
         }
         switch (groupSound)
         {
@@ -225,8 +223,7 @@ public class SoundEnemyManager : PersistentSingleton<SoundEnemyManager>
     {
         if (PersistentSingleton<SoundEnemyManager>.Instance == null)
         {
-            List<AudioClip> clips = new List<AudioClip>();
-            return clips;
+            return new List<AudioClip>();
         }
         switch (groupSound)
         {
@@ -262,8 +259,7 @@ public class SoundEnemyManager : PersistentSingleton<SoundEnemyManager>
     {
         if (PersistentSingleton<SoundEnemyManager>.Instance == null)
         {
-            List<AudioClip> clips = new List<AudioClip>();
-            return clips;
+            return new List<AudioClip>();
         }
         switch (groupSound)
         {
@@ -298,8 +294,7 @@ public class SoundEnemyManager : PersistentSingleton<SoundEnemyManager>
     {
         if (PersistentSingleton<SoundEnemyManager>.Instance == null)
         {
-            List<AudioClip> clips = new List<AudioClip>();
-            return clips;
+            return new List<AudioClip>();
         }
         switch (groupSound)
         {
