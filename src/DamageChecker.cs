@@ -54,7 +54,7 @@ public class DamageChecker : MonoBehaviour
 
             // A gun's level id is its base id times 15 plus its level, e.g. base 3 at level 4
             // gives 49; levels run 1 to 15 under this packing.
-            ownedGunId = tempGunID * 15 + ownedLv;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + ownedLv;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damageUnderwater)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Owned;
@@ -69,7 +69,7 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + ownedLv;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + ownedLv;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damageUnderwater)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Owned;
@@ -86,11 +86,11 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + 15;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + 15;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damageUnderwater)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Upgrade;
-                newGunRecommendData.gunID = tempGunID * 15 + 1;
+                newGunRecommendData.gunID = tempGunID * Constants.gunUpgradeCount + 1;
                 return newGunRecommendData;
             }
         }
@@ -101,11 +101,11 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + 15;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + 15;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damageUnderwater)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Upgrade;
-                newGunRecommendData.gunID = tempGunID * 15 + 1;
+                newGunRecommendData.gunID = tempGunID * Constants.gunUpgradeCount + 1;
                 return newGunRecommendData;
             }
         }
@@ -115,11 +115,11 @@ public class DamageChecker : MonoBehaviour
         {
             var tempGunID = Constants.normalGunArray[j];
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
-            ownedGunId = tempGunID * 15 + 15;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + 15;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damageUnderwater)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Buy;
-                newGunRecommendData.gunID = tempGunID * 15 + 1;
+                newGunRecommendData.gunID = tempGunID * Constants.gunUpgradeCount + 1;
                 return newGunRecommendData;
             }
         }
@@ -154,7 +154,7 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + ownedLv;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + ownedLv;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damage)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Owned;
@@ -169,7 +169,7 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + ownedLv;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + ownedLv;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damage)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Owned;
@@ -185,11 +185,11 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + 15;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + 15;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damage)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Upgrade;
-                newGunRecommendData.gunID = tempGunID * 15 + 1;
+                newGunRecommendData.gunID = tempGunID * Constants.gunUpgradeCount + 1;
                 return newGunRecommendData;
             }
         }
@@ -200,11 +200,11 @@ public class DamageChecker : MonoBehaviour
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
             if (ownedLv <= 0) continue;
 
-            ownedGunId = tempGunID * 15 + 15;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + 15;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damage)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Upgrade;
-                newGunRecommendData.gunID = tempGunID * 15 + 1;
+                newGunRecommendData.gunID = tempGunID * Constants.gunUpgradeCount + 1;
                 return newGunRecommendData;
             }
         }
@@ -214,11 +214,11 @@ public class DamageChecker : MonoBehaviour
         {
             var tempGunID = Constants.normalGunArray[j];
             ownedLv = PlayerData.GetOwnedGun(tempGunID);
-            ownedGunId = tempGunID * 15 + 15;
+            ownedGunId = tempGunID * Constants.gunUpgradeCount + 15;
             if (recommendedDmg <= GameDataHolder.GetGun(ownedGunId).damage)
             {
                 newGunRecommendData.status = RecommendDamageStatus.Buy;
-                newGunRecommendData.gunID = tempGunID * 15 + 1;
+                newGunRecommendData.gunID = tempGunID * Constants.gunUpgradeCount + 1;
                 return newGunRecommendData;
             }
         }

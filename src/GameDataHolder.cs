@@ -108,7 +108,7 @@ public class GameDataHolder
         // Gun ids are laid out in blocks of 15 per group, and the last id of a block holds the
         // group's top damage. For example, group 0 reads gun 15 and group 2 reads gun 45. A
         // missing id throws KeyNotFoundException.
-        return guns[gunGroup * 15 + 15].damage;
+        return guns[gunGroup * Constants.gunUpgradeCount + 15].damage;
     }
 
     /// <summary>

@@ -199,7 +199,7 @@ public static class GlobalHelper
         if (group == -1)
             return false;
 
-        Gun gun = GameDataHolder.GetGun(group * 15 + 1);
+        Gun gun = GameDataHolder.GetGun(group * Constants.gunUpgradeCount + 1);
         return gun.mapLockMin <= PlayerData.latestTier && PlayerData.gold < gun.cost1Quant;
     }
 
@@ -217,7 +217,7 @@ public static class GlobalHelper
             if (level <= 0)
                 continue;
 
-            int damage = GameDataHolder.GetGun(group * 15 + level).damage;
+            int damage = GameDataHolder.GetGun(group * Constants.gunUpgradeCount + level).damage;
             if (damage > bestDamage)
             {
                 bestDamage = damage;
@@ -237,7 +237,7 @@ public static class GlobalHelper
         if (group == -1)
             return "none";
 
-        return PlayerData.gold >= GameDataHolder.GetGun(group * 15 + 1).cost1Quant ? "true" : "false";
+        return PlayerData.gold >= GameDataHolder.GetGun(group * Constants.gunUpgradeCount + 1).cost1Quant ? "true" : "false";
     }
 
     /// <summary>
@@ -249,7 +249,7 @@ public static class GlobalHelper
         if (group == -1)
             return 0;
 
-        return Mathf.Max(GameDataHolder.GetGun(group * 15 + 1).cost1Quant - PlayerData.gold, 0);
+        return Mathf.Max(GameDataHolder.GetGun(group * Constants.gunUpgradeCount + 1).cost1Quant - PlayerData.gold, 0);
     }
 
     /// <summary>

@@ -131,7 +131,7 @@ public class GunLockTimer : MonoBehaviour
             if (PlayerData.equippedGunGroup == gunNo)
             {
                 // Each group holds 15 gun IDs, so the ID is group * 15 plus the owned level.
-                PlayerData.equippedGunID = gunNo * 15 + PlayerData.GetOwnedGun(gunNo);
+                PlayerData.equippedGunID = gunNo * Constants.gunUpgradeCount + PlayerData.GetOwnedGun(gunNo);
 				PlayerPrefsController.prefsContainer.lastEquippedGunID = PlayerData.equippedGunID;
             }
             return;

@@ -157,7 +157,7 @@ public class GunPreview : MonoBehaviour
         // Each gun owns 15 consecutive rows in GameDataHolder.guns. An owned value of 0 reads as
         // 1, so gun 2 at owned 0 reads row 16 and at owned 3 reads row 18.
         int n = PlayerData.GetOwnedGun(gunID - 1);
-        int i = (gunID - 1) * 15 + ((n == 0) ? 1 : n);
+        int i = (gunID - 1) * Constants.gunUpgradeCount + ((n == 0) ? 1 : n);
 
         if (PlayerData.IsImported(gunID - 1))
         {
@@ -278,7 +278,7 @@ public class GunPreview : MonoBehaviour
 
         int n = PlayerData.GetOwnedGun(gunID - 1);
         // Unlike Setup and AddScope, this lookup does not step back one row for imported guns.
-        var i = (gunID - 1) * 15 + ((n == 0) ? 1 : n);
+        var i = (gunID - 1) * Constants.gunUpgradeCount + ((n == 0) ? 1 : n);
         currentScopeID = GameDataHolder.guns[i].scopeID;
         currentScope = Instantiate(Resources.Load("Scope" + currentScopeID+"/Scope")) as GameObject;
         scope = currentScope.GetComponent<Scope>();
@@ -337,7 +337,7 @@ public class GunPreview : MonoBehaviour
         DestroyOldScope();
 
         var n = PlayerData.GetOwnedGun(gunID - 1);
-        var i = (gunID - 1) * 15 + ((n == 0) ? 1 : n);
+        var i = (gunID - 1) * Constants.gunUpgradeCount + ((n == 0) ? 1 : n);
         // Builds the scope directly only when skipping left no new scope in its holder.
         if (scopeInHolder.childCount == 0)
         {
@@ -394,7 +394,7 @@ public class GunPreview : MonoBehaviour
     void AddScope()
     {
         var n = PlayerData.GetOwnedGun(gunID - 1);
-        var i = (gunID - 1) * 15 + ((n == 0) ? 1 : n);
+        var i = (gunID - 1) * Constants.gunUpgradeCount + ((n == 0) ? 1 : n);
         if (PlayerData.IsImported(gunID - 1))
         {
             i--;

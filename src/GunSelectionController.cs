@@ -207,7 +207,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
         }
         selectedGunStatus = PlayerData.GetGunStatus(selectedGunGroup);
         // An unowned gun (level 0) shows its level 1 entry, e.g. group 1 gives ID 16.
-        selectedGunID = selectedGunGroup * 15 + (ownedGunLvl == 0 ? 1 : ownedGunLvl);
+        selectedGunID = selectedGunGroup * Constants.gunUpgradeCount + (ownedGunLvl == 0 ? 1 : ownedGunLvl);
         switch (selectedGunStatus)
         {
             case GunStatus.NotOwned:
@@ -306,7 +306,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
             if (tempGunOwnedID <= 0) continue;
             if (!IsGunReady(i)) continue;
 
-            tempGunID = (i * 15) + tempGunOwnedID;
+            tempGunID = (i * Constants.gunUpgradeCount) + tempGunOwnedID;
             
             if (GameDataHolder.GetGun(tempGunID).damage <= bestDamageLevel) continue;
             bestDamageLevel = GameDataHolder.GetGun(tempGunID).damage;
@@ -431,7 +431,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
             {
                 gunPaginatorHelper.ChangeGunStatus(GameDataHolder.guns[PlayerData.equippedGunID].gunID - 1, GunPaginatorHelper.PaginatorStatus.Normal);
             }
-            PlayerData.equippedGunID = selectedGunGroup * 15 + ownedGunLvl;
+            PlayerData.equippedGunID = selectedGunGroup * Constants.gunUpgradeCount + ownedGunLvl;
 
             PlayerPrefsController.prefsContainer.lastEquippedGunID = PlayerData.equippedGunID;
         }
@@ -476,7 +476,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
         for (int i = 0; i < Constants.gunCount; i++)
         {
             // Slowna implementacja: lepszym rozwiazaniem bylaby referencja do pierwszej lufy dla kazdej grupy (0 to MAX_INT).  
-            if (GameDataHolder.guns[i*15+1].mapLockMin <= PlayerData.latestTier)
+            if (GameDataHolder.guns[i*Constants.gunUpgradeCount+1].mapLockMin <= PlayerData.latestTier)
             {
                 gunPaginatorHelper.ChangeGunStatus(i, GunPaginatorHelper.PaginatorStatus.Normal);
             }
@@ -545,7 +545,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
         else
         {
             int gunOwnedID = PlayerData.GetOwnedGun(selectedGunGroup);
-            int gunID = (selectedGunGroup * 15) + (gunOwnedID == 0 ? 1 : gunOwnedID);
+            int gunID = (selectedGunGroup * Constants.gunUpgradeCount) + (gunOwnedID == 0 ? 1 : gunOwnedID);
 
             diamondCurrencyButton.btnText.display.transform.SetXLocal(-0.04f);
             diamondCurrencyButton.btnText.display.anchor = TextAnchor.MiddleLeft;
@@ -666,7 +666,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
         goldCurrencyButton.script.grayscaleElements[0].enabled = true;
         
         int gunOwnedID = PlayerData.GetOwnedGun(selectedGunGroup);
-        int gunID = (selectedGunGroup * 15) + (gunOwnedID == 0 ? 1 : gunOwnedID);
+        int gunID = (selectedGunGroup * Constants.gunUpgradeCount) + (gunOwnedID == 0 ? 1 : gunOwnedID);
         // 1 when the gun is owned, so the import check looks at the next level; 0 for the first
         // purchase.
         int gunOwnDiff = ownedGunLvl > 0 ? 1 : 0;
@@ -763,7 +763,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
     {
         ownedGunLvl = PlayerData.GetOwnedGun(selectedGunGroup);
         selectedGunStatus = PlayerData.GetGunStatus(selectedGunGroup);
-        selectedGunID = selectedGunGroup * 15 + (ownedGunLvl == 0 ? 1 : ownedGunLvl);
+        selectedGunID = selectedGunGroup * Constants.gunUpgradeCount + (ownedGunLvl == 0 ? 1 : ownedGunLvl);
 
         switch (selectedGunStatus)
         {
@@ -1019,7 +1019,7 @@ public class GunSelectionController : MonoBehaviour, ILangUpdatable
     {
         if (selectedGunGroup == PlayerData.equippedGunGroup)
         {
-            PlayerData.equippedGunID = selectedGunGroup * 15 + ownedGunLvl;
+            PlayerData.equippedGunID = selectedGunGroup * Constants.gunUpgradeCount + ownedGunLvl;
 
             PlayerPrefsController.prefsContainer.lastEquippedGunID = PlayerData.equippedGunID;
         }

@@ -76,7 +76,7 @@ public class GunStatusHelper : MonoBehaviour {
 					}
 					// The unlock requirement is read from the first gun of the selected group.
 					// Group 2 reads gun 2 * 15 + 1 = 31.
-					statusText.RefreshWithParams ("map_unlock_gun", new object[]{GameDataHolder.GetGun(gunSelectionController.selectedGunGroup * 15 + 1).mapLockMin});
+					statusText.RefreshWithParams ("map_unlock_gun", new object[]{GameDataHolder.GetGun(gunSelectionController.selectedGunGroup * Constants.gunUpgradeCount + 1).mapLockMin});
 				  _state = GunState.CompleteWorld;
 				break;
 				

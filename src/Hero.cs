@@ -44,7 +44,7 @@ public class Hero : MonoBehaviour
     /// </summary>
     public void SpawnGunDebug(int no)
     {
-        PlayerData.equippedGunID = no * 15 + 1;
+        PlayerData.equippedGunID = no * Constants.gunUpgradeCount + 1;
         StartCoroutine(SamplePlayerPose(no));
         Invoke("ShowGun", 1f);
     }

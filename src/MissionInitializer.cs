@@ -150,7 +150,7 @@ public class MissionInitializer : MonoBehaviour
 			}
 
 			// Each gun has 15 upgrade levels, so gun 2 at level 3 gives ID 18.
-			PlayerData.equippedGunID = (startGun - 1) * 15 + upgradeLvl;
+			PlayerData.equippedGunID = (startGun - 1) * Constants.gunUpgradeCount + upgradeLvl;
 
 			if (testTutorial)
 			{

@@ -462,7 +462,7 @@ public static class ShopController
 		MainMenuController.instance.backButtonAction = MainMenuController.instance.OpenMainMenuPage;
 		GunSelectionController.instance.ChangeGun(gunNo);
 		// Each gun takes 15 slots in the selection index, plus one. Example: gun 2 gives 31.
-		GunSelectionController.instance.SelectGun(gunNo * 15 + 1);
+		GunSelectionController.instance.SelectGun(gunNo * Constants.gunUpgradeCount + 1);
 	}
 
 	private static void AddRewardsFromSpecialOffer(SpecialOffer offer)

@@ -201,7 +201,7 @@ public class SwrveUserAttributesManager : MonoBehaviour
 
             // This packs the gun type and the owned value into one number, with 15 slots per type.
             // For example, type 2 with an owned value of 4 gives 2 * 15 + 4 = 34.
-            return gunType * 15 + PlayerData.GetOwnedGun(gunType);
+            return gunType * Constants.gunUpgradeCount + PlayerData.GetOwnedGun(gunType);
         }
     }
     public static int bossTries
