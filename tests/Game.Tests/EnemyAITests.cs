@@ -71,6 +71,36 @@ public class EnemyAITests
 		}
 	}
 
+	// Mission 7 of map 1 (spawner slot 0): two prey, the target, enemy 2, on route 0, which forks
+	// at its second point into a shortcut and a detour, and a decoy, enemy 3, on route 5, whose run
+	// is longer than the shortcut and shorter than the detour. A shot gives each one route: the
+	// target runs the shortcut.
+	[Fact]
+	public void AShotGivesEachPreyOneRouteAlsoWhenItsRouteForks()
+	{
+		using (MissionScene scene = new MissionScene())
+		{
+			BaseNormalSpawner spawner = MissionScene.AddSpawners(1, 0);
+			NavPointRoute forked = MissionScene.AddRoute(spawner, 0, new Vector3(-30, 0, 10), new Vector3(-10, 0, 14), new Vector3(10, 0, -20), new Vector3(30, 0, 16));
+			forked.points[1].AddNextPoint(forked.points[3]);
+			MissionScene.AddRoute(spawner, 5, new Vector3(30, 0, 40), new Vector3(10, 0, 44), new Vector3(-35, 0, 42));
+			MissionScene.AddEnemyPrefab<GroundNavPointEnemyController>("Enemy2");
+			MissionScene.AddEnemyPrefab<GroundNavPointEnemyController>("Enemy3");
+			scene.Load(new GameMissionData(GameDataHolder.missions[7], MissionModes.Mission));
+			scene.Play();
+			GroundNavPointEnemyController target = (GroundNavPointEnemyController)SpawnController.instance.GetTargetEnemies()[0];
+			GroundNavPointEnemyController decoy = (GroundNavPointEnemyController)SpawnController.instance.GetFakeEnemies()[0];
+			EngineHost.Run(60);
+
+			Weapon.instance.TryShoot();
+
+			NavPoint[] points = target.navPointRoute.points;
+			Assert.Equal(new Point[] { points[0], points[1], points[3] }, target.alertPointList);
+			MissionScene.RunUntil(() => target.isAlerted && decoy.isAlerted, 30);
+			Assert.Empty(scene.errors);
+		}
+	}
+
 	// The stun grenade button stops every enemy for the grenade's time (StunTime); the prey are
 	// freed one step (0.125 s) after the hunters, also at a second grenade, when all are alerted
 	// and keep the routes they run.
