@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using MIVEFEN.AssetBundles;
 using MIVEFEN.MoPubLib;
 using UnityEngine;
 using Xunit;
@@ -244,6 +245,14 @@ public class MissionEndTests : IDisposable
 		MissionProgressController.instance.UpdateMissionProgress(row.targetEnemy.enemyID, HitBoxType.BodyShot, 1);
 		EngineHost.Run(70);
 		GameScene.LoaderClosed();
+		// The post-game hero's gun bundle, once the hero gets that far, is fetched on a thread of
+		// its own: the frames leave it some time.
+		AssetBundleInfo gunBundle = AssetBundleManager.GetBundleInfo("guns/gun" + GameDataHolder.GetGun(PlayerData.equippedGunID).gunID + "asset");
+		for (int i = 0; i < 3000 && gunBundle != null && gunBundle.isBeingDownloaded; i++)
+		{
+			EngineHost.Step();
+			System.Threading.Thread.Sleep(1);
+		}
 		EngineHost.Run(5);
 		GameScene.LoaderOpened();
 		EngineHost.Run(5);
@@ -251,19 +260,29 @@ public class MissionEndTests : IDisposable
 		EngineHost.Run(60);
 	}
 
+	// The hero's gun, the bundle asset "PostGameWeapon<id>", is not there: the hero stands without
+	// it, and the win still unlocks the next mission, with nothing thrown.
 	[Fact]
 	public void KillingTheTargetWinsAndPaysTheRowsGoldAndXPIntoTheSavedPlayer()
 	{
 		Mission row = GameDataHolder.missions[1];
 		GameController game = Scene(row);
+		game.postGameController.postGameHero.heroWinPrefab = GameObject.CreatePrefab("HeroWin").AddComponent<Hero>().gameObject;
+		Assert.Null(Resources.Load("PostGameWeapon" + GameDataHolder.GetGun(PlayerData.equippedGunID).gunID));
+		List<string> errors = new List<string>();
+		Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) errors.Add(text); };
 		TutorialManager.ChangeStep(TutorialStep.CompletedDailyHunt);
 		PlayerData.SetGold(100);
 		int xp = PlayerData.xp;
 
+		Application.logMessageReceived += log;
 		WinToThePostGame(game, row);
+		Application.logMessageReceived -= log;
 
 		Assert.Equal(100 + row.goldSuccess, PlayerData.gold);
 		Assert.True(PlayerData.xp > xp);
+		Assert.Equal(row.mission + 1, PlayerData.GetLastMissionsUnlocked(row.mapGroupID - 1));
+		Assert.Empty(errors);
 	}
 
 	// The post-game's way back: the stone loader closes, the blank scene loads the menu, and the
