@@ -159,9 +159,9 @@ public class DRCKDNode
             bool bool_test = false;
             for (int i = 0; i < triangles.Count; i++)
             {
-                // Every triangle in the leaf is tested with a fixed range of 100, and the result
-                // is true if any one hits.
-                if (KDTriangle.TriangleIntersectRay(triangles[i], ray, 100, ref hitInfo))
+                // Every triangle in the leaf is tested along the whole ray, as the boxes are, and
+                // the result is true if any one hits.
+                if (KDTriangle.TriangleIntersectRay(triangles[i], ray, Mathf.Infinity, ref hitInfo))
                 {
                     bool_test = true;
                 }

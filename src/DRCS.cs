@@ -326,14 +326,15 @@ public class DRCS : MonoBehaviour
 
         // Returns a result stored earlier in this frame for the same ray, distance and
         // ignoreColliders. A stored null means "no hit" and returns false without testing again.
-        // This overload only reads the cache; only the grouped overload adds entries.
+        // This overload only reads the cache; only the grouped overload adds entries, and an
+        // entry filtered by groups is not the answer for every object.
         if (instance.cachingRays && cachedRaysSD.Count > 0)
         {
             foreach (CachedObjects cachedObject in cachedRaysSD)
             {
                 // Matching uses exact float equality on distance and Equals on the ray, so even
                 // slightly different casts miss the cache.
-                if (cachedObject.ray.Equals(ray) && distance == cachedObject.distance && ignoreColliders == cachedObject.ignoreColliders)
+                if (cachedObject.ray.Equals(ray) && distance == cachedObject.distance && ignoreColliders == cachedObject.ignoreColliders && cachedObject.groupdIDs == null)
                 {
                     if (cachedObject.hitInfos == null) return false;
                     hitInfos = cachedObject.hitInfos;
@@ -353,8 +354,8 @@ public class DRCS : MonoBehaviour
         if (UseMT && SupportsMT)
         {
             // Pre-processing runs on the calling thread before any pool work starts. An object
-            // that throws here is flagged ToProcess = false so the batch loops below give it a
-            // signalled event and skip it.
+            // that throws here, or in its pool task, is flagged ToProcess = false so the batch
+            // loops below give it a signalled event and the results skip it.
             for (int i = 0; i < DRCSObjects.Count; i++)
             {
                 try
@@ -385,7 +386,8 @@ public class DRCS : MonoBehaviour
                             // runs.
                             int temp = obj;
                             ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                DRCSObjects[temp].RayCastRCMT(ray, distance);
+                                try { DRCSObjects[temp].RayCastRCMT(ray, distance); }
+                                catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                 resetEvents[temp].Set();
                             });
                         }
@@ -400,8 +402,9 @@ public class DRCS : MonoBehaviour
 
                 // Blocks the calling thread until every queued pool task has set its event. Every
                 // slot must already hold an event here, which is why skipped and failed objects
-                // get one created in the signalled state.
-                WaitHandle.WaitAll(resetEvents);
+                // get one created in the signalled state, and a task sets its event also when its
+                // cast throws. WaitAll refuses an empty array, so with no objects nothing waits.
+                if (count > 0) WaitHandle.WaitAll(resetEvents);
             }
             else
             {
@@ -433,7 +436,8 @@ public class DRCS : MonoBehaviour
                                 // object index.
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].RayCastRCMT(ray, distance);
+                                    try { DRCSObjects[temp].RayCastRCMT(ray, distance); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -468,7 +472,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].RayCastRCMT(ray, distance);
+                                    try { DRCSObjects[temp].RayCastRCMT(ray, distance); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -687,7 +692,8 @@ public class DRCS : MonoBehaviour
                             resetEvents[obj] = new ManualResetEvent(false);
                             int temp = obj;
                             ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                DRCSObjects[temp].RayCastRCMT(ray, distance);
+                                try { DRCSObjects[temp].RayCastRCMT(ray, distance); }
+                                catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                 resetEvents[temp].Set();
                             });
                         }
@@ -701,7 +707,7 @@ public class DRCS : MonoBehaviour
                     }
                 }
 
-                WaitHandle.WaitAll(resetEvents);
+                if (count > 0) WaitHandle.WaitAll(resetEvents);
             }
             else
             {
@@ -723,7 +729,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].RayCastRCMT(ray, distance);
+                                    try { DRCSObjects[temp].RayCastRCMT(ray, distance); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -755,7 +762,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].RayCastRCMT(ray, distance);
+                                    try { DRCSObjects[temp].RayCastRCMT(ray, distance); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -961,7 +969,8 @@ public class DRCS : MonoBehaviour
                             resetEvents[i] = new ManualResetEvent(false);
                             int temp = i;
                             ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition);
+                                try { DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition); }
+                                catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                 resetEvents[temp].Set();
                             });
                         }
@@ -974,7 +983,7 @@ public class DRCS : MonoBehaviour
                     }
                 }
 
-                WaitHandle.WaitAll(resetEvents);
+                if (count > 0) WaitHandle.WaitAll(resetEvents);
             }
             else
             {
@@ -996,7 +1005,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition);
+                                    try { DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -1029,7 +1039,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition);
+                                    try { DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -1112,10 +1123,13 @@ public class DRCS : MonoBehaviour
             {
                 try
                 {
-                    // Objects outside the requested groups are skipped without setting ToProcess,
-                    // so they keep whatever value an earlier call left, and the batch loops use
-                    // that old value.
-                    if (!groupIDs.Contains(DRCSObjects[i].DRCGroupID)) continue;
+                    // Objects outside the requested groups are flagged ToProcess = false, so the
+                    // batch loops skip them whatever an earlier call left.
+                    if (!groupIDs.Contains(DRCSObjects[i].DRCGroupID))
+                    {
+                        DRCSObjects[i].ToProcess = false;
+                        continue;
+                    }
                     DRCSObjects[i].PreProcessSCMT(radius, oldPosition, currentPosition);
                 }
                 catch (System.Exception)
@@ -1136,7 +1150,8 @@ public class DRCS : MonoBehaviour
                             resetEvents[i] = new ManualResetEvent(false);
                             int temp = i;
                             ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition);
+                                try { DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition); }
+                                catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                 resetEvents[temp].Set();
                             });
                         }
@@ -1149,7 +1164,7 @@ public class DRCS : MonoBehaviour
                     }
                 }
 
-                WaitHandle.WaitAll(resetEvents);
+                if (count > 0) WaitHandle.WaitAll(resetEvents);
             }
             else
             {
@@ -1171,7 +1186,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition);
+                                    try { DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }
@@ -1204,7 +1220,8 @@ public class DRCS : MonoBehaviour
                                 int temp = obj;
                                 int tempnewIndex = newIndex;
                                 ThreadPool.QueueUserWorkItem(delegate (object obje) {
-                                    DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition);
+                                    try { DRCSObjects[temp].SphereCastMT(radius, oldPosition, currentPosition); }
+                                    catch (System.Exception) { DRCSObjects[temp].ToProcess = false; }
                                     resetEvents[tempnewIndex].Set();
                                 });
                             }

@@ -226,5 +226,76 @@ public class RifleTests
 			Object.Destroy(model);
 			EngineHost.Step();
 		}
+
+		// A KD tree's leaf finds a triangle farther than 100 along the ray.
+		DRCKDNode tree = new DRCKDNode();
+		tree.Init(4, 8);
+		tree.Build(new List<KDTriangle> { new KDTriangle(new Vector3(-1f, -1f, 150f), new Vector3(1f, -1f, 150f), new Vector3(0f, 1f, 150f), 0) }, 0);
+		DRCHitInfo far = null;
+		Assert.True(tree.KDIntersectRay(new Ray(Vector3.zero, Vector3.forward), ref far));
+	}
+
+	// The threaded casts answer as the single-threaded ones: with nothing registered, past a hit
+	// box whose cast throws on its pool thread, and after casts of other groups in the same frame
+	// (the cache, and the flags a cast leaves on the objects).
+	[Fact]
+	public void DrcThreadedAndCachedCastsAnswerOnlyForTheirOwnObjects()
+	{
+		RifleScene scene = RifleScene.Start();
+		DRCS drcs = Object.FindObjectOfType<DRCS>();
+		List<DRCM> registered = DRCS.DRCSObjects;
+		GameObject broken = new GameObject("Broken");
+		try
+		{
+			DRCS.UseMT = true;
+			Vector3 eye = scene.cameras.fpsCloseDistanceCamera.transform.position;
+			Vector3 past = scene.Head + (scene.Head - eye).normalized;
+			DRCRay ray = new DRCRay(eye, scene.Head - eye);
+			DRCHitInfo hit = null;
+			DRCHitInfo[] hits = new DRCHitInfo[0];
+			string[] otherGroup = { "other" };
+
+			DRCS.DRCSObjects = new List<DRCM>();
+			Assert.False(DRCS.RayCast(ray, 100f, ref hit, false));
+			Assert.False(DRCS.SphereCast(0.1f, eye, past, ref hits));
+			DRCS.DRCSObjects = registered;
+
+			broken.SetActive(false);
+			broken.AddComponent<ThrowingHitBox>().rootTransform = broken.transform;
+			broken.SetActive(true);
+			DRCS.Add(broken.GetComponent<ThrowingHitBox>());
+			Assert.True(DRCS.RayCast(ray, 100f, ref hit, false));
+			Assert.Equal("HeadShot", hit.drcTag);
+
+			Assert.True(DRCS.SphereCast(0.1f, eye, past, ref hits));
+			Assert.False(DRCS.SphereCast(0.1f, Vector3.Lerp(eye, past, 0.5f), past, ref hits, otherGroup));
+
+			drcs.cachingRays = true;
+			Assert.False(DRCS.RayCast(ray, 100f, ref hit, false, otherGroup));
+			Assert.True(DRCS.RayCast(ray, 100f, ref hit, false));
+			Assert.Equal("HeadShot", hit.drcTag);
+		}
+		finally
+		{
+			drcs.cachingRays = false;
+			DRCS.UseMT = false;
+			DRCS.DRCSObjects = registered;
+			Object.Destroy(broken);
+			scene.Destroy();
+		}
+	}
+
+	// A hit box whose threaded ray cast fails, as one whose mesh data is broken does.
+	class ThrowingHitBox : DRCM
+	{
+		public override void PreProcessRCMT(DRCRay _ray, float distance)
+		{
+			ToProcess = true;
+		}
+
+		public override void RayCastRCMT(DRCRay _ray, float distance)
+		{
+			throw new System.InvalidOperationException("broken mesh");
+		}
 	}
 }
