@@ -57,10 +57,9 @@ public class GunBundleElement : AssetBundleElement
                     {
                         if (downloadAssistant != null)
                         {
-                            // Here StartDownloading runs before SetDownloadBundle and so reads the
-                            // previous bundle of the assistant.
-                            downloadAssistant.StartDownloading();
+                            // As above, the assistant is given the bundle before StartDownloading.
                             downloadAssistant.SetDownloadBundle(AssetBundleManager.GetBundleInfo(bundleName));
+                            downloadAssistant.StartDownloading();
                         }
                         currentActionC = CoroutineManager.LaunchCoroutine(UserDownload());
                     }

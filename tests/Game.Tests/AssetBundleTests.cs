@@ -285,6 +285,15 @@ public class AssetBundleTests
 		Assert.True(AssetBundleManager.IsCached("guns/gun10asset"));
 		Assert.Equal(group + 1, page.gunSelectionCameraController.guns[group].gunID);
 		Assert.Equal("Coming soon", page.gunController.goldCurrencyButton.btnText.display.text);
+
+		// The player's download of the next gun shows its own progress, not the cached gun's the
+		// panel held before.
+		using (new AssetBundleServer(serverUrl, AssetBundleServer.BundlesFolder))
+		{
+			page.UserDownload("guns/gun11asset");
+			Assert.True(page.downloadAssistant.gameObject.activeSelf);
+			StepUntil(() => AssetBundleManager.IsCached("guns/gun11asset"));
+		}
 		UnityEngine.Object.Destroy(page.downloadAssistant.gameObject);
 		UnityEngine.Object.Destroy(scene);
 		EngineHost.Step();
