@@ -108,6 +108,10 @@ public class Point : MonoBehaviour
         Vector2 maxPoint = GetCrossPoint(l4, l3);
 
         float dist = Vector2.Distance(p0, maxPoint) / Vector2.Distance(p0, p3);
+        // A straight stretch puts the four points on one line, and a line along z has no finite
+        // slope; both give 0 / 0 above. p0 and p3 are as far from this point, so the peak is
+        // halfway.
+        if (float.IsNaN(dist)) dist = 0.5f;
 
         Keyframe inKey = new Keyframe(0f, 0f);
         Keyframe maxKey = new Keyframe(dist, 1f);

@@ -41,6 +41,13 @@ public class EnemyAITests
 			Assert.True(Vector3.Dot(hunter.transform.forward, (next - hunter.transform.position).normalized) > 0.99f);
 			Assert.False(hunter.isAlerted);
 			Assert.Empty(scene.errors);
+
+			// A point on a straight stretch of route gets its turn's speed peak halfway, as a
+			// point on a bend does.
+			NavPointRoute straight = MissionScene.AddRoute(hunter.enemySpawner, 9, new Vector3(0, 0, 50), new Vector3(10, 0, 60), new Vector3(20, 0, 70));
+			straight.PrepareRoute();
+			AnimationCurve speed = straight.points[1].turnDataArray[0].data[0].speedCurve;
+			Assert.Equal(0.5f, System.Array.Find(speed.keys, key => key.value == 1f).time);
 		}
 	}
 
