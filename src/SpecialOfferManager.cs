@@ -209,7 +209,7 @@ public static class SpecialOfferManager
 			switch (activeOffer)
 			{
 			case SpecialOfferType.StarterPack:
-				NotificationMain.Instance.CreateNotification(dateTime, StringManager.Get("notificationTitle_diamond_discount"), StringManager.Get("notificationDesc_diamond_discount", o), 15);
+				NotificationMain.Instance.CreateNotification(dateTime, StringManager.Get("notificationTitle_starter_pack"), StringManager.Get("notificationDesc_starter_pack", o), 15);
 				break;
 			case SpecialOfferType.LimitedTimeOffer:
 				NotificationMain.Instance.CreateNotification(dateTime, StringManager.Get("notificationTitle_special_pack"), StringManager.Get("notificationDesc_special_pack", o), 16);

@@ -48,6 +48,14 @@ public class SpecialOfferTests : IDisposable
 		Assert.Equal(Offers.OfferStatus.Active, Offers.offerStatus);
 		Assert.StartsWith("StarterPack;", Saved);
 
+		// Losing focus within six hours of its end schedules the starter pack's reminder.
+		DateTime end = Offers.endDate;
+		Offers.endDate = DateTime.Now.AddHours(5);
+		EngineHost.SendToAll("OnApplicationFocus", false);
+		Assert.Equal(StringManager.Get("notificationTitle_starter_pack"), NotificationMain.Instance.Scheduled[15].title);
+		Assert.Equal(StringManager.Get("notificationDesc_starter_pack", new[] { Offers.endDate.Hour.ToString() }), NotificationMain.Instance.Scheduled[15].body);
+		Offers.endDate = end;
+
 		EngineHost.frameTime = 3600f;
 		EngineHost.Run(29);
 		Assert.Equal(Offers.OfferStatus.ExtendedActive, Offers.offerStatus);
