@@ -5,7 +5,6 @@ using System;
 public class BossLoader : BaseLoader
 {
 	public const string prefabName = "BossLoaderPrefab";
-	[ContextMenu("Paste")]
 	public BossAvatarData[] bossAvatarsData;
 	[System.Serializable]
 	public class BossAvatarData

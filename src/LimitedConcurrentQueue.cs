@@ -17,7 +17,7 @@ public class LimitedConcurrentQueue<T> : System.Collections.Generic.Queue<T>
         Size = size;
     }
 
-    [SerializeField]
+    [field: SerializeField]
     public int Size { get; private set; }
 
     new public void Enqueue(T obj)

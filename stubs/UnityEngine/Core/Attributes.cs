@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 	}
 
+	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute
 	{
 	}
@@ -63,7 +64,7 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
 		public ContextMenu(string itemName)
