@@ -286,8 +286,8 @@ public class AssetBundleTests
 		Assert.Equal(group + 1, page.gunSelectionCameraController.guns[group].gunID);
 		Assert.Equal("Coming soon", page.gunController.goldCurrencyButton.btnText.display.text);
 
-		// The player's download of the next gun shows its own progress, not the cached gun's the
-		// panel held before.
+		// The player's own download of the next gun shows on the panel, which is given that gun's
+		// bundle before the download starts.
 		using (new AssetBundleServer(serverUrl, AssetBundleServer.BundlesFolder))
 		{
 			page.UserDownload("guns/gun11asset");
